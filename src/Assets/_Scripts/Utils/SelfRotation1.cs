@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SelfRotation1 : MonoBehaviour
+{
+    public int Speed;
+    void Update ()
+    {
+        gameObject.transform.Rotate (Vector3.forward, Speed * Time.deltaTime);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using SYVORIX.UIFrame;
+using FullInspector;
+using RalbeVex.Public;
+
+public class HowToPlayDialog : AY_DialogView
+{
+
+	public override void OnInit ()
+	{
+		AY_ViewUtil.TransformFullParent (this.rectTransform);
+		base.OnInit ();
+	}
+}

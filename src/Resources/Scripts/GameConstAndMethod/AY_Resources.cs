@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class AY_Resources
+{
+	public static Sprite LoadSprite(string Name)
+	{
+		return Resources.Load<Sprite>("GameSprite/" + Name);
+	}
+}

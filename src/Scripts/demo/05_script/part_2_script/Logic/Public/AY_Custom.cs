@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace RalbeVex.Public
+{
+    public class AY_Custom
+    {
+    }
+}

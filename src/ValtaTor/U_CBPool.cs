@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public class U_CBPool : P_ObjectPool {}

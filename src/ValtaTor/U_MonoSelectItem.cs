@@ -1,0 +1,12 @@
+using UnityEngine;
+using SYVORIX;
+using UnityEngine.EventSystems;
+
+public class U_MonoSelectItem : MonoBehaviour {
+    public P_BasicEventTrigger Trigger;
+
+    protected void SelectThis() {
+        EventSystem.current.SetSelectedGameObject(this.gameObject);
+    }
+
+}
