@@ -626,7 +626,7 @@ public class GameController : MonoBehaviour
         ResetCBsOnLoad();
         InitCBsTween(ifLoad);
 
-        if (Mode == GameMode.Main)
+        if (Mode == GameMode.Normal)
             GameMethod.ConditionEvent("FirstHTP", EventFirstHTP);
         else if (Mode == GameMode.Daily)
             GameMethod.ConditionEvent("FirstHTP", EventFirstHTP);
@@ -687,7 +687,7 @@ public class GameController : MonoBehaviour
     }
     private void SetMiddleText()
     {
-        if (Mode == GameMode.Main)
+        if (Mode == GameMode.Normal)
         {
             if((fTemp = GameMethod.SolvePercentGet(GameApp.player.SelectedLevel)) > 0)
                 MiddleText.text = string.Format(AY_Localization.GetText("PlayGround1"), fTemp.ToString("f2"));
@@ -888,7 +888,7 @@ public class GameController : MonoBehaviour
     //hinted
     public void LoadHintInfo()
     {
-        if (Mode == GameMode.Main)
+        if (Mode == GameMode.Normal)
         {
             levelHintInfo = AY_Data.GetString(CurrentLevelInfo.hintrecorder, CurrentLevelInfo.level.ToString(), "n");
         }
@@ -966,7 +966,7 @@ public class GameController : MonoBehaviour
         int temp = 0;
         for (int i = 0; i < wordHintedInfo.Length; i++)
         {
-            if (Mode == GameMode.Main)
+            if (Mode == GameMode.Normal)
             {
                 temp = int.Parse(infoSplit[1 + i]);
                 if (temp > CurrentLevelInfo.words[i].Length) { return false; }
@@ -1173,7 +1173,7 @@ public class GameController : MonoBehaviour
     }
     public void OnWinSaveHintInfo()
     {
-        if (Mode == GameMode.Main && isNewLevel)
+        if (Mode == GameMode.Normal && isNewLevel)
         {
             isSoved = true;
             SaveHintInfo();
@@ -1189,7 +1189,7 @@ public class GameController : MonoBehaviour
     }
     public void SaveHintInfo()
     {
-        if(Mode == GameMode.Main)
+        if(Mode == GameMode.Normal)
         {
             AY_Data.SetString(CurrentLevelInfo.hintrecorder, CurrentLevelInfo.level.ToString(), CurInfoToString(), true);
         }

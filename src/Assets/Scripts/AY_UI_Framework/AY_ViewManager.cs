@@ -892,8 +892,8 @@ namespace SYVORIX.UIFrame
         /// <param name="cancelTime">当前HUD倒计时关闭 负数或零为一直开启 默认8</param>
         public static void SetLoadingHud(bool ifOpen, float cancelTime = 8, bool ifAllowAndroidBackDirectly = false)
         {
-            manual_cancel_loading = false;
-            if (!loadingHudInit)
+            if (ifOpen) manual_cancel_loading = false;
+            if (!loadingHudInit || !loadingInstance)
             {
                 InitLoadingHud();
             }

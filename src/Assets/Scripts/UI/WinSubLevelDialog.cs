@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using SYVORIX.UIFrame;
 using RalbeVex.Public;
-using AY_Debug;
 using UnityEngine.UI;
 
 public class WinSubLevelDialog : AY_DialogView

@@ -11,6 +11,7 @@ public abstract class FBUtilsHelper
         ShareStage,
         Invite,
         LeaderBoard,
+        ShareLevel,
     }
 
     protected FBUtilsHelper ()
@@ -178,8 +179,8 @@ public abstract class FBUtilsHelper
         }
         else
         {
-            FBFailedDialog.mState = State.ShareStage;
-            FBDialog.mState = State.ShareStage;
+            FBFailedDialog.mState = State.ShareLevel;
+            FBDialog.mState = State.ShareLevel;
             GameApp.Instance.StartCoroutine (FBUtils.ConnectFB ((success) =>
             {
                 if (success && AfterConnectFB ())

@@ -15,7 +15,7 @@ public static class GameMethod {
 		}
     }
 
-	public static void ConditionEvent(string eventName, Func<bool> conditionEvent, int isBoolcallback)
+	public static void ConditionEvent(string eventName, Func<bool> conditionEvent, int isBoolcallback = 0)
     {
         if (!AY_Data.GetBool(eventConfig, eventName) && conditionEvent())
         {	
@@ -57,7 +57,7 @@ public static class GameMethod {
     /// <returns></returns>
     public static bool CheckUnlockPackOnWin()
     {
-		if (GameApp.Mode == GameMode.None)
+		if (GameApp.Mode == GameMode.Normal)
         {
             //300
 			if (GameApp.player.SelectedLevel == GameConst.UnlockPackLevel+1)

@@ -270,7 +270,7 @@ namespace RalbeVex.Public {
 			TrackEvent(eventJson);
 		}
 		
-		public static void TrackeventIapEnd(string itemId, JSONNode itemInfo, int iapResult, string iapMethod, string iapDetail, string failReason = "") {
+		public static void TrackeventIapEnd(string itemId, JSONNode itemInfo, int iapResult, string iapMethod, string iapDetail = "", string failReason = "") {
 			JSONNode eventJson = JSON.Parse("{}");
 
 			eventJson["event_name"] 	= "iap_end";

@@ -142,7 +142,7 @@ namespace RalbeVex.Public
 			}
 		}
 
-		public static void ConsumeItem(string itemId, int count, Action<bool> callback)
+		public static void ConsumeItem(string itemId, int count, Action<bool> callback = null)
 		{	
 			int itemCount = GetItemCount(itemId);
 			if (itemCount < count)
@@ -158,7 +158,7 @@ namespace RalbeVex.Public
 			}
 		}
 
-		public static void ReceiveItem(string itemId, int count, Action<bool> callback, string source = null)
+		public static void ReceiveItem(string itemId, int count = 1, Action<bool> callback = null, string source = null)
 		{
 			AY_Debug.Log(string.Format("AY_ItemMgr ReceiveItem itemId:{0} count{1}", itemId, count));
 			SetItemCount(itemId, GetItemCount(itemId) + count);

@@ -1,0 +1,8 @@
+public enum P_EventType
+{
+	OnClick,
+	OnDown,
+	OnUp,
+	OnEnter,
+	OnExit
+}

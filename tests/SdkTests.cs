@@ -1,0 +1,117 @@
+// The RalbeVex SDK layer through its real code: saved data, items, purchases, backdoor, Facebook.
+using System;
+using System.IO;
+using System.Reflection;
+using RalbeVex.Public;
+using UnityEngine;
+using Xunit;
+
+public class SdkTests
+{
+	// A purchase signed with the private half of appcfg_google's google_key (made for these tests; the private key is not kept).
+	const string PaidJson = "{\"orderId\":\"GPA.0001\",\"productId\":\"com.example.wordsmart.hint_1\",\"purchaseState\":0}";
+	const string PaidSig = "R6V3LDKsyU4ieFbAtIHLIpgVN+0Sj5bk/rWpQcpYPTtaCWRRxrxMZzCDwnpPZDZfI9lNzjM0t0SARtTrUb1MKzc4+hqjSc4fTycA6Vd33tiIcRGgYr/+PISj1b3Us2iy0b9KpHGSd31Iro4m5Snre2HqP/brWcF9BgpDyDRgwRZ51POJQjQLobRsrgUN753gGQCtkjKFdz+s1YT+ghN0AaiEvpccOSRjTFB2ypph7EwkI24Yzwuj98tiHld8naggIiPuLl272aitH8tt2Omk4dPEndv6/Xp2AX9bhgsW4x+94aNALmUG3LaEf3jppT6czyhRwnepTK8XbIN3GYPRNg==";
+
+	// A fresh install: an empty data folder, an empty scene, AY_Data re-read as on a new start.
+	static void Fresh()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("ws").FullName);
+		Engine.Reset();
+		Restart();
+		if (!AY_IAPMgr.isInitialized) AY_RalbeVex.Init();
+	}
+
+	static void Restart() => typeof(AY_Data).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+	[Fact]
+	public void Data_KeepsSavedValuesAndReadsResources()
+	{
+		Fresh();
+		AY_Data.SetString("apprecorder", "music", "True");
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "appparams_google.jsn"), "{\"levelup_reward\":7}");
+		Restart();
+		Assert.True(AY_Data.GetBool("apprecorder", "music"));
+		Assert.Equal("1.2.0", AY_Data.GetString("appcfg", "ver_string"));
+		Assert.Equal(7, AY_Data.GetInt("appparams", "levelup_reward"));
+		Assert.Equal(1, AY_Data.GetInt("appparams", "iap_vd_letter_4"));
+	}
+
+	[Fact]
+	public void ItemMgr_StartsFromDefaultsExchangesAndRefusesWhenShort()
+	{
+		Fresh();
+		Assert.Equal(1, AY_ItemMgr.GetItemCount("letter_4"));
+		Assert.Equal(0, AY_ItemMgr.GetItemCount("letter_5"));
+		int ret = -1;
+		AY_ItemMgr.BuyItem("letter_5_by_hints", r => ret = r);
+		Assert.Equal(4, ret);
+		AY_ItemMgr.ReceiveItem("hint", 45);
+		AY_ItemMgr.BuyItem("letter_5_by_hints", r => ret = r);
+		Assert.Equal(0, ret);
+		Assert.Equal(5, AY_ItemMgr.GetItemCount("hint"));
+		Assert.Equal(1, AY_ItemMgr.GetItemCount("letter_5"));
+		bool consumed = true;
+		AY_ItemMgr.ConsumeItem("hint", 6, ok => consumed = ok);
+		Assert.False(consumed);
+		Assert.Equal(5, AY_ItemMgr.GetItemCount("hint"));
+	}
+
+	static int Buy(string sku)
+	{
+		int result = -1;
+		UnityEngine.Events.UnityAction<int, string> got = (r, id) => result = r;
+		HintMgr.onBuyResult.AddListener(got);
+		HintMgr.BuyItem(sku);
+		for (int i = 0; i < 60 && result < 0; i++) Engine.Step();
+		HintMgr.onBuyResult.RemoveListener(got);
+		return result;
+	}
+
+	// One test: the paid purchase comes last, as delivering hints starts the game's GameApp (a second SDK init).
+	[Fact]
+	public void BuyHints_UnpaidOrBadSignatureFailsAndPaidDelivers()
+	{
+		Fresh();
+		int hints = HintMgr.hintCount;
+		Assert.Equal(1, Buy("hint_1"));
+		OnePF.OpenIAB.MarkNextPurchasePaid("hint_1", PaidJson.Replace("0001", "0002"), PaidSig);
+		Assert.Equal(1, Buy("hint_1"));
+		Assert.Equal(hints, HintMgr.hintCount);
+		OnePF.OpenIAB.MarkNextPurchasePaid("hint_1", PaidJson, PaidSig);
+		Assert.Equal(0, Buy("hint_1"));
+		Assert.Equal(hints + 10, HintMgr.hintCount);
+	}
+
+	[Fact]
+	public void Backdoor_ReachesDataAndTestMode()
+	{
+		Fresh();
+		var log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			Assert.True(AY_Backdoor.DealCommand("setdata,bdcat,color,blue"));
+			Assert.Equal("blue", AY_Data.GetString("bdcat", "color"));
+			Assert.True(AY_Backdoor.DealCommand("getdata,bdcat,color"));
+			Assert.Contains("[AY_LogHelper] blue", log.ToString());
+		}
+		finally { Console.SetOut(stdout); }
+		Assert.True(AY_Backdoor.DealCommand("buyfree"));
+		Assert.True(AY_IAPMgr.isTestMode);
+		AY_Backdoor.DealCommand("buyfreeclose");
+	}
+
+	[Fact]
+	public void Facebook_ConnectGivesPlayerAndFriends()
+	{
+		Fresh();
+		bool? connected = null;
+		AY_Facebook.Connect(ok => connected = ok);
+		for (int i = 0; i < 60 && connected == null; i++) Engine.Step();
+		Assert.True(connected);
+		Assert.Equal("10000000000000001", AY_Facebook.me.fbId);
+		Assert.Equal("10000000000000001", AY_Facebook.GetUserId());
+		Assert.Equal(new[] { "10000000000000002", "10000000000000003", "10000000000000004" }, AY_Facebook.fbFriends.Keys);
+	}
+}

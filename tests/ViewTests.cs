@@ -1,0 +1,139 @@
+using System.Reflection;
+using SYVORIX.UIFrame;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// The UI framework through AY_ViewManager, with the project's prefabs (RedeemScreen is the screen under the dialogs).
+public class ViewTests
+{
+	// as the start-up scene has it: the SDK started (GameApp.Awake), the manager on the UI root, its view root
+	// under it, its serialized strings empty
+	static AY_ViewManager Scene()
+	{
+		Engine.Reset();
+		if (!RalbeVex.Public.AY_IAPMgr.isInitialized) RalbeVex.Public.AY_RalbeVex.Init();   // once a process, as in the game
+		var ui = new GameObject("UI");
+		ui.AddComponent<RectTransform>();
+		var root = new GameObject("ViewRoot");
+		root.AddComponent<RectTransform>();
+		root.transform.SetParent(ui.transform);
+		var mgr = ui.AddComponent<AY_ViewManager>();
+		typeof(AY_ViewManager).GetField("viewRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mgr, root);
+		mgr.defaultViewName = "RedeemScreen";
+		mgr.explicitCacheScreens = mgr.explicitCacheDialogs = "";
+		mgr.Init();
+		Engine.Step();
+		return mgr;
+	}
+
+	static bool Click(string name) { return EventSystem.Send(name, "click"); }
+
+	[Fact]
+	public void PopupDialog_StacksOverOneOverlay_ClosingTheLastClosesIt()
+	{
+		var mgr = Scene();
+		mgr.DefPopupDialog("StackDialog");
+		Engine.Run(1);
+		mgr.DefPopupDialog("SwipeDialog");
+		Engine.Run(1);
+		Assert.Equal(2, mgr.GetDialogCount());
+		Assert.Single(Object.FindObjectsOfType<Overlay>());
+		Assert.False(Click("btn_ExcuteRedeem"));   // the screen under them takes no touch
+
+		mgr.DefCloseDialog();
+		Engine.Run(1);
+		Assert.Equal("StackDialog", mgr.GetCurrentDialogName());
+		Assert.Single(Object.FindObjectsOfType<Overlay>());
+
+		mgr.DefCloseDialog();
+		Engine.Run(1);
+		Assert.Equal(0, mgr.GetDialogCount());
+		Assert.Empty(Object.FindObjectsOfType<Overlay>());
+		Assert.True(Click("btn_ExcuteRedeem"));
+	}
+
+	[Fact]
+	public void ButtonClick_RunsItsBtnActionsEntry_UnkeyedButtonDoesNothing()
+	{
+		var mgr = Scene();
+		mgr.DefPopupDialog("HelpDialog");
+		Engine.Run(1);
+		Assert.True(Click("btn_HTPHelp"));          // HelpDialog: opens HowToPlayDialog
+		Engine.Run(1);
+		Assert.Equal("HowToPlayDialog", mgr.GetCurrentDialogName());
+		Assert.True(Click("btn_CloseDialog"));      // the top dialog's close button
+		Engine.Run(1);
+		Assert.Equal("HelpDialog", mgr.GetCurrentDialogName());
+
+		mgr.CloseAllDialog();
+		Engine.Step();
+		Assert.True(Click("btn_ExcuteRedeem"));     // empty code: nothing happens
+		Assert.Equal("RedeemScreen", mgr.GetCurrentScreenName());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BackKey_ReachesOnlyTheTopView()
+	{
+		var mgr = Scene();
+		mgr.DefPopupDialog("SizeMentionDialog");    // its btn_AndroidBack closes it
+		Engine.Run(1);
+		Input.SetKeyDown(KeyCode.Escape);
+		Engine.Run(1);
+		Assert.Equal(0, mgr.GetDialogCount());
+		// RedeemScreen's Back (to SettingScreen) did not run
+		Assert.Equal("RedeemScreen", mgr.GetCurrentScreenName());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SetDisable_BlocksTouchUntilSetEnableOrForItsTime()
+	{
+		var mgr = Scene();
+		mgr.SetDisable(0.5f);
+		Assert.False(Click("btn_ExcuteRedeem"));
+		Engine.Run(0.5f);
+		Assert.True(Click("btn_ExcuteRedeem"));
+
+		mgr.SetDisable();
+		Engine.Run(2);
+		Assert.False(Click("btn_ExcuteRedeem"));
+		mgr.SetEnable();
+		Assert.True(Click("btn_ExcuteRedeem"));
+	}
+
+	[Fact]
+	public void LoadingHud_OpensAndCloses_StopButtonWaitsForCancelTime()
+	{
+		Scene();
+		AY_ViewManager.SetLoadingHud(true, 1f);
+		Engine.Step();
+		var hud = GameObject.Find("LoadingHud");
+		Assert.True(Click("btn_StopLoading"));
+		Assert.True(hud.activeSelf);                // before cancel_time: stays
+		Engine.Run(1.1f);
+		Click("btn_StopLoading");
+		Assert.False(hud.activeSelf);
+		Assert.True(AY_ViewManager.manual_cancel_loading);
+
+		AY_ViewManager.SetLoadingHud(true);
+		Assert.True(hud.activeSelf);
+		AY_ViewManager.SetLoadingHud(false);
+		Assert.False(hud.activeSelf);
+	}
+
+	[Fact]
+	public void DialogFadeIn_ReachesFullAlphaAfterItsDuration()
+	{
+		var mgr = Scene();
+		mgr.DefPopupDialog("StackDialog");          // FadeIn over DialogOpenDur
+		Engine.Step();
+		var group = mgr.GetDialog("StackDialog").GetComponent<CanvasGroup>();
+		Engine.Run(mgr.DialogOpenDur / 2);
+		Assert.InRange(group.alpha, 0.01f, 0.99f);
+		Engine.Run(mgr.DialogOpenDur / 2 + 0.1f);
+		Assert.Equal(1f, group.alpha);
+		Assert.True(Click("btn_CloseDialog"));      // the manager takes touch again
+	}
+}
