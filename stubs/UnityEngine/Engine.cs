@@ -144,7 +144,7 @@ namespace UnityEngine
             return null;
         }
 
-        static void Report(Exception e)
+        internal static void Report(Exception e)
         {
             Errors.Add(e);
             Console.WriteLine("[exception] " + e);

@@ -108,7 +108,11 @@ namespace UnityEngine.EventSystems
             GameObject at = Handler<T>(go);
             if (at == null) return;
             foreach (Component c in at.GetComponents<Component>())
-                if (c is T h && ShouldSend(c)) call(h);
+                if (c is T h && ShouldSend(c))
+                {
+                    try { call(h); }
+                    catch (Exception e) { Engine.Report(e); }   // Unity logs a handler's exception and goes on
+                }
         }
 
         static GameObject Handler<T>(GameObject go) where T : class

@@ -22,6 +22,7 @@ public class HomeScreen : AY_ScreenView
         GameMethod.RectTransformSetBannerBottom(mADBannerMode, rectTransform);
 
         UpdateHintCountText();
+        DailyLevelUtils.Instance.Init();
         viewManager.AddListener("UpdateHintCount", UpdateHintCountText);
     }
 
