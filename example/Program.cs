@@ -113,7 +113,7 @@ public static class Program
 			if (view.gameObject == canvas || view.transform.parent.parent != canvas.transform) continue;
 			text.AppendLine("[" + view.viewName + "]");
 			foreach (Text t in view.GetComponentsInChildren<Text>()) {
-				if (t.text != "") text.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
+				if (t.enabled && t.text != "") text.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
 			}
 			foreach (AY_Button b in view.GetComponentsInChildren<AY_Button>()) {
 				text.AppendLine("  (" + b.name + ")");

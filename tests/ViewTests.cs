@@ -77,7 +77,7 @@ public class ViewTests
 	public void BackKey_ReachesOnlyTheTopView()
 	{
 		var mgr = Scene();
-		mgr.DefPopupDialog("SizeMentionDialog");    // its btn_AndroidBack closes it
+		mgr.DefPopupDialog("HelpDialog");           // its btn_AndroidBack closes it
 		Engine.Run(1);
 		Input.SetKeyDown(KeyCode.Escape);
 		Engine.Run(1);

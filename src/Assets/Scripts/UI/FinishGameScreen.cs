@@ -61,7 +61,7 @@ public class FinishGameScreen : AY_ScreenView
             GameMethod.IENextFrameMethod(
                 () =>
                 {
-                    viewManager.SetDisable(0);
+                    viewManager.SetEnable();
                 }
             );
         }
@@ -72,7 +72,7 @@ public class FinishGameScreen : AY_ScreenView
             GameMethod.IENextFrameMethod(
                 () =>
                 {
-                    viewManager.SetDisable(0);
+                    viewManager.SetEnable();
                 }
             );
         }

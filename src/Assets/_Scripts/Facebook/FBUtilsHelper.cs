@@ -1,6 +1,7 @@
 using UnityEngine;
 using RalbeVex.Public;
 using System;
+using System.Collections.Generic;
 using SYVORIX.UIFrame;
 
 public abstract class FBUtilsHelper
@@ -26,7 +27,8 @@ public abstract class FBUtilsHelper
 
     static bool LoadServer ()
     {
-        bool ifLoadServer = false;
+        AY_Api.SetLargeFBData (AY_Facebook.me.fbId, new Dictionary<string, int> { { "Level", GameMethod.GetTotalScoreRecord () } });
+        bool ifLoadServer = true;
         return ifLoadServer;
     }
 

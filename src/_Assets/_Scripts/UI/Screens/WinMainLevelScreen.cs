@@ -56,7 +56,7 @@ public class WinMainLevelScreen : AY_ScreenView
                 AY_ViewManager.defaultInstance.SetDisable();
                 FBUtilsHelper.OnbtnFBShareIndex(GameApp.player.SelectedMainLevel, (success) =>
                 {
-                
+                    AY_ViewManager.defaultInstance.SetEnable();
                 });
             });
     }
@@ -68,6 +68,7 @@ public class WinMainLevelScreen : AY_ScreenView
             AY_ViewManager.defaultInstance.SetDisable();
             TwitterUtils.TwitterShareIndex(GameApp.player.SelectedMainLevel,  (success) =>
             {
+                AY_ViewManager.defaultInstance.SetEnable();
             });
         });
     }

@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// From the home screen to the packs, levels and help, and the upgrade of an older install's saved data.
+public class NavigationTests
+{
+	static string[] Shows(string output)
+	{
+		Assert.DoesNotContain("[exception]", output);
+		return output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0] + "\n").ToArray();
+	}
+
+	static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
+
+	[Fact]
+	public void Start_HomeShowsHints_PlayReplacesIt_BackReturnsAndQuits()
+	{
+		string[] shows = Shows(GameRun.Play(GameRun.NewDataDir(),
+			"show", "tap btn_Play", "wait 1", "show", "back", "wait 1", "show", "back", "show"));
+		Assert.Contains("HintCount: 10", shows[0]);
+		Assert.DoesNotContain("(btn_Dialy)", shows[0]);   // outside the daily puzzle's dates
+		Assert.Equal("[ModeScreen]", shows[1].Split('\n')[0]);
+		Assert.DoesNotContain("[HomeScreen]", shows[1]);   // the old screen is gone
+		Assert.Contains("[HomeScreen]", shows[2]);
+		Assert.Equal(3, shows.Length);   // Back on the home screen quit the game
+	}
+
+	[Fact]
+	public void Packs_LockedPackShowsPrice_BuyFails_Pack4OpensLevels()
+	{
+		string output = GameRun.Play(GameRun.NewDataDir(),
+			"tap btn_Play", "wait 1", "tap btn_Mode5", "wait 1", "show", "tap btn_Mode4",
+			"tap btn_BuyPack", "wait 2", "show", "tap btn_CloseDialog", "wait 1", "tap btn_CloseDialog", "wait 1",
+			"tap btn_Mode4", "wait 1", "show", "back", "wait 1", "show");
+		string[] shows = Shows(output);
+		Assert.Contains("to unlock the 5-letter pack", shows[0]);
+		Assert.Contains("PriceTag: $1.99", shows[0]);
+		Assert.Contains("nothing named btn_Mode4", output);   // the screen under the dialog takes no touch
+		Assert.Contains("[ShopFailedDialog]", shows[1]);   // the store answers unpaid
+		Assert.Contains("Title: 4 LETTERS", shows[2]);
+		Assert.DoesNotContain("Dialog]", shows[2]);
+		Assert.Equal("[ModeScreen]", shows[3].Split('\n')[0]);
+	}
+
+	[Fact]
+	public void Levels_ListUpToTheRecord_WithHintMarks_OpenOneToPlay()
+	{
+		string dir = GameRun.NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "hintrecorder4.jsn"), "{\"1\":\"q_1_0_0_0\"}");   // a hint taken on level 1
+		string[] shows = Shows(GameRun.Play(dir, "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1", "show",
+			"tap btn_MainLevel", "wait 1", "show", "tap btn_SubLevel", "wait 2", "show"));
+		Assert.Equal(26, Count(shows[0], "(btn_MainLevel)"));
+		Assert.Contains("Name: Word Smart", shows[0]);
+		Assert.Contains("Title: NOVICE", shows[1]);   // the locked levels drawn above it took no tap
+		Assert.Contains("LevelInfo: Not solved yet   1 hint used", shows[1]);
+		Assert.Equal(10, Count(shows[1], "(btn_SubLevel)"));
+		Assert.Contains("Title: Novice - 1", shows[2]);
+	}
+
+	[Fact]
+	public void Help_DialogsOpenAndClose_BackClosesTheTopView()
+	{
+		string[] shows = Shows(GameRun.Play(GameRun.NewDataDir(), "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
+			"tap btn_MainLevel", "wait 1", "tap btn_SubLevel", "wait 2", "tap btn_CloseDialog", "wait 1",
+			"tap btn_Help", "wait 1", "tap btn_HTPHelp", "wait 1", "show", "tap btn_CloseDialog", "wait 1",
+			"tap btn_Stack", "wait 1", "show", "tap btn_CloseDialog", "wait 1", "show",
+			"back", "wait 1", "show", "back", "wait 1", "show"));
+		Assert.Contains("[HelpDialog]", shows[0]);
+		Assert.EndsWith("[HowToPlayDialog]\n  (btn_CloseDialog)\n", shows[0]);
+		Assert.EndsWith("[StackDialog]\n  (btn_CloseDialog)\n", shows[1]);
+		Assert.DoesNotContain("[HowToPlayDialog]", shows[1]);
+		Assert.EndsWith("(btn_SupportConfig)\n", shows[2]);   // HelpDialog on top again
+		Assert.DoesNotContain("Dialog]", shows[3]);
+		Assert.Contains("[PlayGroundScreen]", shows[3]);
+		Assert.Contains("[SubLevelScreen]", shows[4]);
+	}
+
+	[Fact]
+	public void Update_OlderSaveIsUpgradedOnce_NewVersionDialogOpens()
+	{
+		string dir = GameRun.NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "sys.jsn"), "{\"cur_ver\":\"100\",\"appstarttime\":\"1/2/2016 10:00:00\"}");
+		File.WriteAllText(Path.Combine(dir, "apprecorder.jsn"), "{\"Level\":\"12\"}");   // 1.0: levels solved
+		File.WriteAllText(Path.Combine(dir, "hintrecorder.jsn"), "{\"13\":\"1000\"}");   // 1.0: a hint on level 13
+		string[] first = Shows(GameRun.Play(dir, "wait 2", "show", "tap btn_Play", "wait 1", "show"));
+		Assert.Contains("[NewVersionDialog]", first[0]);
+		Assert.DoesNotContain("Dialog]", first[1]);
+
+		string[] second = Shows(GameRun.Play(dir, "wait 2", "show", "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
+			"tap btn_MainLevel", "wait 1", "show"));
+		Assert.DoesNotContain("Dialog]", second[0]);
+		Assert.Contains("Title: BEGINNER", second[1]);   // level 13 = 2-3
+		Assert.Contains("LevelName: Level 3\n  LevelInfo: Not solved yet   1 hint used", second[1]);
+	}
+}
