@@ -23,7 +23,7 @@ public class PlayTests
 		return new[] { "down " + cells[0] }.Concat(cells.Skip(1).Select(c => "enter " + c)).Concat(new[] { "up", "wait 2.5" }).ToArray();
 	}
 
-	static int Letters(string show) { return Regex.Matches(show, "\n  Letter: ").Count; }
+	static int Letters(string show) { return Regex.Matches(show, "\n  [0-6][0-6]: ").Count; }
 
 	[Fact]
 	public void Swipe_SpellsInTitle_WrongShakesBack_TapsOpenSwipeDialog_StuckBarOnce_ReloadRebuilds_WordsFall()

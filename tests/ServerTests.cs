@@ -59,11 +59,11 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
-	public void LeaderBoard_AfterConnect_RanksThePlayerAmongFriendsByServerValues()
+	public async System.Threading.Tasks.Task LeaderBoard_AfterConnect_RanksThePlayerAmongFriendsByServerValues()
 	{
 		using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
 			foreach (var (id, level) in new[] { ("10000000000000002", 5), ("10000000000000003", 50), ("10000000000000004", 20) })
-				http.PostAsync(url + "/fb2/", new StringContent("a=set&n=Level&fbu=" + id + "&v=" + level)).Result.EnsureSuccessStatusCode();
+				(await http.PostAsync(url + "/fb2/", new StringContent("a=set&n=Level&fbu=" + id + "&v=" + level))).EnsureSuccessStatusCode();
 		string dir = GameRun.NewDataDir();
 		File.WriteAllText(Path.Combine(dir, "apprecorder.jsn"), "{\"4letterlevel\":\"13\"}");   // 12 levels of 4 letters: 48
 		string[] shows = Shows(GameRun.PlayWithServer(dir, url, "tap btn_LeaderBoard", "wait 1", "tap btn_ConnectFB", "wait 2", "show"));
