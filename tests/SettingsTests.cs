@@ -66,14 +66,15 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Facebook_ShareSignsInAndShares_LogoutSignsOut()
+	public void FacebookAndTwitter_ShareSignsInAndShares_TouchComesBack_LogoutSignsOut()
 	{
 		string output = GameRun.Play(GameRun.NewDataDir(), Lines(WinMainLevel2, "tap btn_CloseDialog", "wait 1",
-			"tap btn_MainShareF", "wait 2", "tap btn_AfterWinMainP", "wait 2", "tap btn_Back", "wait 2", "tap btn_Back", "wait 2",
+			"tap btn_MainShareF", "wait 2", "tap btn_MainShareT", "wait 1", "tap btn_AfterWinMainP", "wait 2", "tap btn_Back", "wait 2", "tap btn_Back", "wait 2",
 			"tap btn_Home", "wait 2", "tap btn_Back", "wait 2", "tap btn_Setting", "wait 1", "show", "tap btn_Logout", "wait 1", "tap btn_LogoutFB", "wait 1", "show"));
 
 		Assert.DoesNotContain("[exception]", output);
 		Assert.Contains("[android] com.unity.nativeshare.NativeShare.ShareWithFacebook(http://share.example/", output);
+		Assert.Contains("[android] com.unity.nativeshare.NativeShare.ShareWithTwitter(Word Smart", output);
 		Assert.Contains("(btn_Logout)", Shows(output)[1]);   // signed in
 		Assert.Contains("[SettingScreen]", GameRun.LastShow(output));
 		Assert.DoesNotContain("(btn_Logout)", GameRun.LastShow(output));
