@@ -1,6 +1,7 @@
 // The host's part of Word Smart: builds what the start-up scene holds (GameApp, the canvas with its
 // AY_ViewManager, the event system), runs frames, and turns typed lines into touches and keys.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using SYVORIX.UIFrame;
@@ -74,7 +75,7 @@ public static class Program
 		case "type":
 			GameObject focused = EventSystem.current.currentSelectedGameObject;
 			InputField field = focused ? focused.GetComponent<InputField>() : null;
-			if (field == null) field = TopView().GetComponentInChildren<InputField>();
+			if (field == null) field = Views()[^1].GetComponentInChildren<InputField>();
 			if (field == null) Console.WriteLine("no input field");
 			else field.text = arg;
 			break;
@@ -97,20 +98,19 @@ public static class Program
 	}
 
 	// the open views, top last
-	static AY_View TopView()
+	static List<AY_View> Views()
 	{
-		AY_View top = null;
+		List<AY_View> views = new List<AY_View>();
 		foreach (AY_View view in canvas.GetComponentsInChildren<AY_View>()) {
-			if (view.gameObject != canvas && view.transform.parent.parent == canvas.transform) top = view;
+			if (view.gameObject != canvas && view.transform.parent.parent == canvas.transform) views.Add(view);
 		}
-		return top;
+		return views;
 	}
 
 	public static string Show()
 	{
 		StringBuilder text = new StringBuilder();
-		foreach (AY_View view in canvas.GetComponentsInChildren<AY_View>()) {
-			if (view.gameObject == canvas || view.transform.parent.parent != canvas.transform) continue;
+		foreach (AY_View view in Views()) {
 			text.AppendLine("[" + view.viewName + "]");
 			foreach (Text t in view.GetComponentsInChildren<Text>()) {
 				if (t.enabled && t.text != "") text.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));

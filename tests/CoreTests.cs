@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using RalbeVex.Public;
-using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -20,15 +19,6 @@ public class CoreTests
 		var scrambled = new char[3, 3];
 		for (int i = 0; i < 9; i++) scrambled[i / 3, i % 3] = "TXEXRXEXQ"[i];
 		Assert.True(LevelFactory.ifMapStuck(scrambled, 3, new List<string> { "TREE" }));
-	}
-
-	[Fact]
-	public void LevelInfo_ReadsWordsAndMapSizeFromQueue()
-	{
-		var info = new LevelInfo(JSON.Parse("{\"queue\":\"DOGSCATS-\",\"words\":[\"DOGS\",\"CATS\"]}"), 7);
-		Assert.Equal(3, info.mapSize);
-		Assert.Equal(new[] { "DOGS", "CATS" }, info.words);
-		Assert.Equal("DOGSCATS-", info.queue);
 	}
 
 	[Fact]

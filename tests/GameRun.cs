@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using RalbeVex.Public;
 using Xunit;
 
 // Starts the game with the example's start code in a process of its own (a fresh start: the game keeps
@@ -39,12 +43,31 @@ public static class GameRun
 		}
 	}
 
-	// what the last `show` printed
-	public static string LastShow(string output)
+	// what each `show` printed, in order; the game threw no exception
+	public static string[] Shows(string output)
 	{
-		int at = output.LastIndexOf("> show\n", StringComparison.Ordinal);
-		string rest = output.Substring(at + 7);
-		int end = rest.IndexOf("\n> ", StringComparison.Ordinal);
-		return end < 0 ? rest : rest.Substring(0, end + 1);
+		Assert.DoesNotContain("[exception]", output);
+		return output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0] + "\n").ToArray();
+	}
+
+	// typed lines given as lines and lists of lines
+	public static string[] Lines(params object[] parts)
+	{
+		return parts.SelectMany(p => p as IEnumerable<string> ?? new[] { (string)p }).ToArray();
+	}
+
+	// a new install in this process: an empty data folder, an empty scene, AY_Data read, the SDK started once (as GameApp.Awake does)
+	public static void Install()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewDataDir());
+		UnityEngine.Engine.Reset();
+		ReadData();
+		if (!AY_IAPMgr.isInitialized) AY_RalbeVex.Init();
+	}
+
+	// AY_Data reads its files again, as on a new start
+	public static void ReadData()
+	{
+		typeof(AY_Data).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 	}
 }

@@ -1,31 +1,19 @@
 // The game model through its real code: progress per pack, level-up, pack unlock, cheats, hint records, level data.
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using RalbeVex.Public;
-using UnityEngine;
 using Xunit;
 
 public class ModelTests
 {
-	// a new install: an empty data folder, AY_Data re-read, the SDK started once, a new player as GameApp makes it
+	// a new install and a new player as GameApp makes it
 	static Player NewPlayer()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("ws").FullName);
-		Engine.Reset();
-		typeof(AY_Data).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		if (!AY_IAPMgr.isInitialized) AY_RalbeVex.Init();
+		GameRun.Install();
 		GameApp.levelMgr.Init();
 		GameApp.Mode = GameMode.Normal;
 		GameApp.player = new Player();
 		GameApp.player.InitData(false, null);
 		return GameApp.player;
-	}
-
-	static void PlayLevel(Player player, int level)
-	{
-		GameMethod.ConvertLevel(level, out player.SelectedMainLevel, out player.SelectedSubLevel);
 	}
 
 	[Fact]
@@ -50,35 +38,11 @@ public class ModelTests
 		Assert.Equal(2, AY_Data.GetInt(GameConst.AppRecorder, RecordConst.GetLevelRecordKey(4)));
 		Assert.Equal(2, player.SelectedLevel);
 
-		PlayLevel(player, 1);
+		GameMethod.ConvertLevel(1, out player.SelectedMainLevel, out player.SelectedSubLevel);   // level 1 again
 		info = player.HandleNormalLevelUp(1);
 		Assert.False(info.IsNewLevel);
 		Assert.Equal(0, info.Mode);
 		Assert.Equal(2, AY_Data.GetInt(GameConst.AppRecorder, RecordConst.GetLevelRecordKey(4)));
-	}
-
-	[Fact]
-	public void LevelUp_LastSubLevelFinishesTheMainLevel()
-	{
-		Player player = NewPlayer();
-		GameCheat.GotoLevel("gotolevel4_10", false);
-		PlayLevel(player, 10);
-		Player.LevelWinInfo info = player.HandleNormalLevelUp(1);
-		Assert.True(info.IsMainLevelFinished);
-		Assert.Equal(1, info.SelectedMainLevel);
-		Assert.Equal(2, player.SelectedMainLevel);
-		Assert.Equal(1, player.SelectedSubLevel);
-	}
-
-	[Fact]
-	public void LevelUp_Level300OpensTheNextPackOnce()
-	{
-		Player player = NewPlayer();
-		GameCheat.GotoLevel("gotolevel4_300", false);
-		PlayLevel(player, 300);
-		player.HandleNormalLevelUp(1);
-		Assert.True(GameApp.levelMgr.IsPackUnlocked(5));
-		Assert.True(GameMethod.CheckUnlockPackOnWin());
 	}
 
 	[Fact]

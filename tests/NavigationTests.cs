@@ -1,23 +1,16 @@
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 // From the home screen to the packs, levels and help, and the upgrade of an older install's saved data.
 public class NavigationTests
 {
-	static string[] Shows(string output)
-	{
-		Assert.DoesNotContain("[exception]", output);
-		return output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0] + "\n").ToArray();
-	}
-
 	static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
 
 	[Fact]
 	public void Start_HomeShowsHints_PlayReplacesIt_BackReturnsAndQuits()
 	{
-		string[] shows = Shows(GameRun.Play(GameRun.NewDataDir(),
+		string[] shows = GameRun.Shows(GameRun.Play(GameRun.NewDataDir(),
 			"show", "tap btn_Play", "wait 1", "show", "back", "wait 1", "show", "back", "show"));
 		Assert.Contains("HintCount: 10", shows[0]);
 		Assert.DoesNotContain("(btn_Dialy)", shows[0]);   // outside the daily puzzle's dates
@@ -34,7 +27,7 @@ public class NavigationTests
 			"tap btn_Play", "wait 1", "tap btn_Mode5", "wait 1", "show", "tap btn_Mode4",
 			"tap btn_BuyPack", "wait 2", "show", "tap btn_CloseDialog", "wait 1", "tap btn_CloseDialog", "wait 1",
 			"tap btn_Mode4", "wait 1", "show", "back", "wait 1", "show");
-		string[] shows = Shows(output);
+		string[] shows = GameRun.Shows(output);
 		Assert.Contains("to unlock the 5-letter pack", shows[0]);
 		Assert.Contains("PriceTag: $1.99", shows[0]);
 		Assert.Contains("nothing named btn_Mode4", output);   // the screen under the dialog takes no touch
@@ -49,7 +42,7 @@ public class NavigationTests
 	{
 		string dir = GameRun.NewDataDir();
 		File.WriteAllText(Path.Combine(dir, "hintrecorder4.jsn"), "{\"1\":\"q_1_0_0_0\"}");   // a hint taken on level 1
-		string[] shows = Shows(GameRun.Play(dir, "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1", "show",
+		string[] shows = GameRun.Shows(GameRun.Play(dir, "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1", "show",
 			"tap btn_MainLevel", "wait 1", "show", "tap btn_SubLevel", "wait 2", "show"));
 		Assert.Equal(26, Count(shows[0], "(btn_MainLevel)"));
 		Assert.Contains("Name: Word Smart", shows[0]);
@@ -62,7 +55,7 @@ public class NavigationTests
 	[Fact]
 	public void Help_DialogsOpenAndClose_BackClosesTheTopView()
 	{
-		string[] shows = Shows(GameRun.Play(GameRun.NewDataDir(), "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
+		string[] shows = GameRun.Shows(GameRun.Play(GameRun.NewDataDir(), "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
 			"tap btn_MainLevel", "wait 1", "tap btn_SubLevel", "wait 2", "tap btn_CloseDialog", "wait 1",
 			"tap btn_Help", "wait 1", "tap btn_HTPHelp", "wait 1", "show", "tap btn_CloseDialog", "wait 1",
 			"tap btn_Stack", "wait 1", "show", "tap btn_CloseDialog", "wait 1", "show",
@@ -84,11 +77,11 @@ public class NavigationTests
 		File.WriteAllText(Path.Combine(dir, "sys.jsn"), "{\"cur_ver\":\"100\",\"appstarttime\":\"1/2/2016 10:00:00\"}");
 		File.WriteAllText(Path.Combine(dir, "apprecorder.jsn"), "{\"Level\":\"12\"}");   // 1.0: levels solved
 		File.WriteAllText(Path.Combine(dir, "hintrecorder.jsn"), "{\"13\":\"1000\"}");   // 1.0: a hint on level 13
-		string[] first = Shows(GameRun.Play(dir, "wait 2", "show", "tap btn_Play", "wait 1", "show"));
+		string[] first = GameRun.Shows(GameRun.Play(dir, "wait 2", "show", "tap btn_Play", "wait 1", "show"));
 		Assert.Contains("[NewVersionDialog]", first[0]);
 		Assert.DoesNotContain("Dialog]", first[1]);
 
-		string[] second = Shows(GameRun.Play(dir, "wait 2", "show", "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
+		string[] second = GameRun.Shows(GameRun.Play(dir, "wait 2", "show", "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
 			"tap btn_MainLevel", "wait 1", "show"));
 		Assert.DoesNotContain("Dialog]", second[0]);
 		Assert.Contains("Title: BEGINNER", second[1]);   // level 13 = 2-3

@@ -1,7 +1,6 @@
 // The RalbeVex SDK layer through its real code: saved data, items, purchases, backdoor, Facebook.
 using System;
 using System.IO;
-using System.Reflection;
 using RalbeVex.Public;
 using UnityEngine;
 using Xunit;
@@ -12,24 +11,13 @@ public class SdkTests
 	const string PaidJson = "{\"orderId\":\"GPA.0001\",\"productId\":\"com.example.wordsmart.hint_1\",\"purchaseState\":0}";
 	const string PaidSig = "R6V3LDKsyU4ieFbAtIHLIpgVN+0Sj5bk/rWpQcpYPTtaCWRRxrxMZzCDwnpPZDZfI9lNzjM0t0SARtTrUb1MKzc4+hqjSc4fTycA6Vd33tiIcRGgYr/+PISj1b3Us2iy0b9KpHGSd31Iro4m5Snre2HqP/brWcF9BgpDyDRgwRZ51POJQjQLobRsrgUN753gGQCtkjKFdz+s1YT+ghN0AaiEvpccOSRjTFB2ypph7EwkI24Yzwuj98tiHld8naggIiPuLl272aitH8tt2Omk4dPEndv6/Xp2AX9bhgsW4x+94aNALmUG3LaEf3jppT6czyhRwnepTK8XbIN3GYPRNg==";
 
-	// A fresh install: an empty data folder, an empty scene, AY_Data re-read as on a new start.
-	static void Fresh()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("ws").FullName);
-		Engine.Reset();
-		Restart();
-		if (!AY_IAPMgr.isInitialized) AY_RalbeVex.Init();
-	}
-
-	static void Restart() => typeof(AY_Data).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-
 	[Fact]
 	public void Data_KeepsSavedValuesAndReadsResources()
 	{
-		Fresh();
+		GameRun.Install();
 		AY_Data.SetString("apprecorder", "music", "True");
 		File.WriteAllText(Path.Combine(Application.persistentDataPath, "appparams_google.jsn"), "{\"levelup_reward\":7}");
-		Restart();
+		GameRun.ReadData();
 		Assert.True(AY_Data.GetBool("apprecorder", "music"));
 		Assert.Equal("1.2.0", AY_Data.GetString("appcfg", "ver_string"));
 		Assert.Equal(7, AY_Data.GetInt("appparams", "levelup_reward"));
@@ -39,7 +27,7 @@ public class SdkTests
 	[Fact]
 	public void ItemMgr_StartsFromDefaultsExchangesAndRefusesWhenShort()
 	{
-		Fresh();
+		GameRun.Install();
 		Assert.Equal(1, AY_ItemMgr.GetItemCount("letter_4"));
 		Assert.Equal(0, AY_ItemMgr.GetItemCount("letter_5"));
 		int ret = -1;
@@ -71,7 +59,7 @@ public class SdkTests
 	[Fact]
 	public void BuyHints_UnpaidOrBadSignatureFailsAndPaidDelivers()
 	{
-		Fresh();
+		GameRun.Install();
 		int hints = HintMgr.hintCount;
 		Assert.Equal(1, Buy("hint_1"));
 		OnePF.OpenIAB.MarkNextPurchasePaid("hint_1", PaidJson.Replace("0001", "0002"), PaidSig);
@@ -85,7 +73,7 @@ public class SdkTests
 	[Fact]
 	public void Backdoor_ReachesDataAndTestMode()
 	{
-		Fresh();
+		GameRun.Install();
 		var log = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(log);
@@ -105,7 +93,7 @@ public class SdkTests
 	[Fact]
 	public void Facebook_ConnectGivesPlayerAndFriends()
 	{
-		Fresh();
+		GameRun.Install();
 		bool? connected = null;
 		AY_Facebook.Connect(ok => connected = ok);
 		for (int i = 0; i < 60 && connected == null; i++) Engine.Step();

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using Xunit;
 
@@ -30,8 +29,8 @@ public class ServerTests : IDisposable
 	// what each `show` printed, in order (every line taken, no exception)
 	static string[] Shows(string output)
 	{
-		foreach (string slip in new[] { "[exception]", "nothing named", "no input field", "no alert" }) Assert.DoesNotContain(slip, output);
-		return output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0] + "\n").ToArray();
+		foreach (string slip in new[] { "nothing named", "no input field", "no alert" }) Assert.DoesNotContain(slip, output);
+		return GameRun.Shows(output);
 	}
 
 	[Fact]

@@ -11,8 +11,7 @@ public class ViewTests
 	// under it, its serialized strings empty
 	static AY_ViewManager Scene()
 	{
-		Engine.Reset();
-		if (!RalbeVex.Public.AY_IAPMgr.isInitialized) RalbeVex.Public.AY_RalbeVex.Init();   // once a process, as in the game
+		GameRun.Install();
 		var ui = new GameObject("UI");
 		ui.AddComponent<RectTransform>();
 		var root = new GameObject("ViewRoot");

@@ -25,8 +25,8 @@ namespace com.adjust.sdk
 
     public class AdjustAttribution
     {
-        public string trackerName { get; set; }
-        public string clickLabel { get; set; }
+        public string trackerName { get; }
+        public string clickLabel { get; }
     }
 
     public enum AdjustEnvironment { Production }

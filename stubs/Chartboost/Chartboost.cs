@@ -2,7 +2,6 @@
 // shouldDisplayInterstitial, then (if allowed) didDisplayInterstitial, didCloseInterstitial and
 // didDismissInterstitial, synchronously. The settings are kept in memory.
 using System;
-using System.Collections.Generic;
 
 namespace ChartboostSDK
 {
@@ -11,17 +10,11 @@ namespace ChartboostSDK
 
     public class CBLocation
     {
-        static readonly Dictionary<string, CBLocation> named = new Dictionary<string, CBLocation>();
         readonly string name;
 
         private CBLocation(string name) { this.name = name; }
 
-        public static CBLocation locationFromName(string name)
-        {
-            name = name ?? "";
-            if (!named.TryGetValue(name, out CBLocation location)) named[name] = location = new CBLocation(name);
-            return location;
-        }
+        public static CBLocation locationFromName(string name) => new CBLocation(name ?? "");
 
         public override string ToString() => name;
     }

@@ -86,9 +86,7 @@ public class TweenAlpha : UITweener
     {
         float a = from + (to - from) * f;
         var g = GetComponent<Graphic>();
-        if (g != null) { var c = g.color; c.a = a; g.color = c; return; }
-        var cg = GetComponent<CanvasGroup>();
-        if (cg != null) cg.alpha = a;
+        if (g != null) { var c = g.color; c.a = a; g.color = c; }
     }
 }
 
@@ -104,17 +102,11 @@ public class SpringPosition : MonoBehaviour
     void Update()
     {
         Vector3 p = transform.localPosition;
-        if (threshold == 0f) threshold = Math.Max(Dist2(p, target) * 0.001f, 1e-6f);
+        if (threshold == 0f) threshold = Math.Max((p - target).sqrMagnitude * 0.001f, 1e-6f);
         float dt = Math.Min(Time.deltaTime, 1f);
         float t = 1f - (float)Math.Pow(1.0 - Math.Min(1.0, 0.001 * strength), Math.Round(dt * 1000f));
         p = new Vector3(p.x + (target.x - p.x) * t, p.y + (target.y - p.y) * t, p.z + (target.z - p.z) * t);
-        if (Dist2(p, target) <= threshold) { p = target; enabled = false; }
+        if ((p - target).sqrMagnitude <= threshold) { p = target; enabled = false; }
         transform.localPosition = p;
-    }
-
-    static float Dist2(Vector3 a, Vector3 b)
-    {
-        float x = a.x - b.x, y = a.y - b.y, z = a.z - b.z;
-        return x * x + y * y + z * z;
     }
 }

@@ -30,7 +30,7 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
+        public string Message { get; }
     }
 
     public interface IInAppPurchaseHandler { }

@@ -20,7 +20,7 @@ string dir = AppContext.BaseDirectory;
 string session = File.Exists(Path.Combine(dir, "session.json")) ? File.ReadAllText(Path.Combine(dir, "session.json")) : "{}";
 var codes = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "redeem.json"))).AsObject();
 var usedCodes = new HashSet<string>();
-var fbValues = new Dictionary<string, Dictionary<string, string>>(); // fb id -> name -> value (and name_dt)
+var fbValues = new Dictionary<string, Dictionary<string, (string value, long time)>>(); // fb id -> name -> value, seconds of its last set
 var puzzles = new Dictionary<string, string>();                    // puzzle id -> puzzle json text
 var passes = new Dictionary<string, int>();
 var plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -51,30 +51,16 @@ while (true)
 	ctx.Response.Close();
 }
 
-// Query string and body fields: form-urlencoded, or a raw JSON object whose top-level members become fields.
+// The posted form's fields (the game posts every request as a WWWForm: form-urlencoded).
 static Dictionary<string, string> Fields(HttpListenerRequest req)
 {
 	var f = new Dictionary<string, string>();
-	void Form(string s)
+	string body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
+	foreach (var pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
 	{
-		foreach (var pair in s.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries))
-		{
-			int i = pair.IndexOf('=');
-			f[WebUtility.UrlDecode(i < 0 ? pair : pair[..i])] = i < 0 ? "" : WebUtility.UrlDecode(pair[(i + 1)..]);
-		}
+		int i = pair.IndexOf('=');
+		f[WebUtility.UrlDecode(i < 0 ? pair : pair[..i])] = i < 0 ? "" : WebUtility.UrlDecode(pair[(i + 1)..]);
 	}
-	Form(req.Url.Query);
-	string body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd().Trim();
-	if (body.StartsWith('{'))
-	{
-		try
-		{
-			foreach (var kv in JsonNode.Parse(body).AsObject())
-				f[kv.Key] = kv.Value is JsonValue v && v.TryGetValue(out string s) ? s : kv.Value?.ToJsonString() ?? "";
-		}
-		catch (Exception) { }
-	}
-	else Form(body);
 	return f;
 }
 
@@ -86,7 +72,7 @@ static JsonNode Json(Dictionary<string, string> f, string name)
 }
 
 static string Str(JsonNode n, string key) =>
-	n?[key] is JsonValue v ? (v.TryGetValue(out string s) ? s : v.ToJsonString()) : null;
+	n?[key] is JsonValue v && v.TryGetValue(out string s) ? s : null;
 
 string Result(int result, string key = null, JsonNode value = null)
 {
@@ -113,7 +99,7 @@ string Redeem(JsonNode req)
 }
 
 // /fb2/ a=set: fbu, n/v[/t=large] then n1/v1[/t1].. ; t=large keeps the larger number. Answer {"result":1}.
-// /fb2/ a=get: fbu "id1,id2,..", n "name1,name2" or "*", d=1 adds "<name>_dt" (seconds of the last set):
+// /fb2/ a=get: fbu "id1,id2,..", n "name1,name2"; each value comes with "<name>_dt" (seconds of its last set):
 // {"response":{"id1":{"name1":"12","name1_dt":"1700000000"},"id2":{}}}
 string Fb(Dictionary<string, string> f)
 {
@@ -128,28 +114,26 @@ string Fb(Dictionary<string, string> f)
 			{
 				string v = f.GetValueOrDefault(i == 0 ? "v" : "v" + i) ?? "";
 				if (f.GetValueOrDefault(i == 0 ? "t" : "t" + i) == "large" && vals.TryGetValue(name, out var old)
-					&& long.TryParse(old, out var o) && long.TryParse(v, out var n) && n <= o)
+					&& long.TryParse(old.value, out var o) && long.TryParse(v, out var n) && n <= o)
 					continue;
-				vals[name] = v;
-				vals[name + "_dt"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+				vals[name] = (v, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 			}
 		}
 		return Result(1);
 	}
 	if (a != "get") return Result(0, "error_msg", "unknown action");
-	var names = (f.GetValueOrDefault("n") ?? "*").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-	bool withTime = f.GetValueOrDefault("d") == "1";
+	var names = (f.GetValueOrDefault("n") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 	var response = new JsonObject();
 	foreach (var u in users)
 	{
 		var o = new JsonObject();
 		if (fbValues.TryGetValue(u, out var vals))
-			foreach (var kv in vals)
-			{
-				bool isTime = kv.Key.EndsWith("_dt") && vals.ContainsKey(kv.Key[..^3]);
-				string baseName = isTime ? kv.Key[..^3] : kv.Key;
-				if ((names.Contains("*") || names.Contains(baseName)) && (!isTime || withTime)) o[kv.Key] = kv.Value;
-			}
+			foreach (var name in names)
+				if (vals.TryGetValue(name, out var v))
+				{
+					o[name] = v.value;
+					o[name + "_dt"] = v.time.ToString();
+				}
 		response[u] = o;
 	}
 	return new JsonObject { ["response"] = response }.ToJsonString(plain);

@@ -23,7 +23,7 @@ namespace SimpleJSON
 
 		public virtual JSONNode this[int aIndex] { get { return new JSONLazyCreator(null, null); } set { } }
 		public virtual JSONNode this[string aKey] { get { return new JSONLazyCreator(null, null); } set { } }
-		public virtual string Value { get { return ""; } set { } }
+		public virtual string Value { get { return ""; } }
 		public virtual int Count { get { return 0; } }
 		public virtual IEnumerable<string> Keys { get { return Enumerable.Empty<string>(); } }
 		public virtual IEnumerable<JSONNode> Childs { get { return Enumerable.Empty<JSONNode>(); } }
@@ -232,7 +232,6 @@ namespace SimpleJSON
 		public override JSONNode this[int aIndex]
 		{
 			get { return aIndex >= 0 && aIndex < dict.Count ? dict.GetAt(aIndex).Value : new JSONLazyCreator(null, null); }
-			set { if (aIndex >= 0 && aIndex < dict.Count) dict.SetAt(aIndex, Store(value)); }
 		}
 		public override int Count { get { return dict.Count; } }
 		public override IEnumerable<string> Keys { get { return dict.Keys.ToList(); } }
@@ -302,14 +301,10 @@ namespace SimpleJSON
 		Kind kind;
 
 		public JSONData(string aData) { text = aData ?? ""; kind = aData == null ? Kind.Null : Kind.String; }
-		public JSONData(int aData) { AsInt = aData; }
-		public JSONData(float aData) { AsFloat = aData; }
-		public JSONData(double aData) { AsDouble = aData; }
-		public JSONData(bool aData) { SetData(aData ? "true" : "false", Kind.Bool); }
 		internal JSONData(string aText, Kind aKind) { SetData(aText, aKind); }
 		internal static JSONData Null() { return new JSONData(null); }
 
-		public override string Value { get { return text; } set { SetData(value, Kind.String); } }
+		public override string Value { get { return text; } }
 		internal override bool IsNullish { get { return kind == Kind.Null; } }
 		internal override void SetData(string aText, Kind aKind) { text = aText ?? ""; kind = aText == null ? Kind.Null : aKind; }
 
@@ -355,11 +350,7 @@ namespace SimpleJSON
 			get { return made is not null ? made[aIndex] : new JSONLazyCreator(this, null); }
 			set { Make(new JSONArray())[aIndex] = value; }
 		}
-		public override string Value
-		{
-			get { return made is not null ? made.Value : ""; }
-			set { Make(new JSONData("")).Value = value; }
-		}
+		public override string Value { get { return made is not null ? made.Value : ""; } }
 		public override int Count { get { return made is not null ? made.Count : 0; } }
 		public override IEnumerable<string> Keys { get { return made is not null ? made.Keys : base.Keys; } }
 		public override IEnumerable<JSONNode> Childs { get { return made is not null ? made.Childs : base.Childs; } }

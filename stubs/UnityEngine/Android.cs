@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string className;
 
@@ -23,7 +23,6 @@ namespace UnityEngine
             return Default<ReturnType>(methodName);
         }
 
-        public void Dispose() { }
         public override string ToString() { return className; }
 
         void Print(string member, object[] args)
@@ -52,7 +51,6 @@ namespace UnityEngine
         {
             public int id;
             public string title, message, receiver;
-            public string[] buttons;   // the labels, OK first (then cancel, neutral)
         }
 
         static readonly List<Alert> pending = new List<Alert>();
@@ -69,7 +67,6 @@ namespace UnityEngine
                 id = ++lastId,
                 title = s.Length > 0 ? s[0] : "",
                 message = s.Length > 1 ? s[1] : "",
-                buttons = s.Skip(2).Take(Math.Max(0, s.Length - 3)).ToArray(),
                 receiver = s.Length > 0 ? s[s.Length - 1] : ""
             };
             pending.Add(alert);
@@ -86,7 +83,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static void UnitySendMessage(string objectName, string methodName, string message)
+        static void UnitySendMessage(string objectName, string methodName, string message)
         {
             var go = GameObject.Find(objectName);
             if (go is null) Debug.LogError("UnitySendMessage: no object " + objectName);

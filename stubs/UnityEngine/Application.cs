@@ -4,15 +4,13 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Spanish = 34, Unknown = 42 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, Android = 11 }
+    public enum SystemLanguage { English = 10 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static string version { get { return "1.0"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; } = -1;
@@ -29,15 +27,9 @@ namespace UnityEngine
             }
         }
 
-        // FOR THE HOST AND TESTS: the last URL the game opened
-        public static string lastOpenedURL;
-        public static void OpenURL(string url)
-        {
-            Console.WriteLine("[OpenURL] " + url);
-            lastOpenedURL = url;
-        }
+        public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
 
-        public static void Quit() { Engine.QuitRequested = true; }
+        public static void Quit() { Engine.QuitRequested = true; Engine.SendApplicationQuit(); }
     }
 
     public static class Screen
@@ -50,7 +42,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get { return "Stand-in Android Phone"; } }
-        public static string deviceUniqueIdentifier { get { return "5f3c1e2d9a7b4c6e8d0f1a2b3c4d5e6f"; } }
         public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
     }
 
@@ -58,12 +49,8 @@ namespace UnityEngine
     {
         static string S(object message) { return message is null ? "Null" : message.ToString(); }
         public static void Log(object message) { Console.WriteLine(S(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("[warning] " + S(message)); }
         public static void LogError(object message) { Console.WriteLine("[error] " + S(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception e) { Console.WriteLine("[exception] " + e); }
     }
 }

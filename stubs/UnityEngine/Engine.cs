@@ -21,12 +21,12 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
-        static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
+        static readonly List<Object> destroys = new List<Object>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         sealed class InvokeCall { public MonoBehaviour owner; public string method; public double at; public int frame; }
 
-        // one frame: time moves on; Start, Update, due invokes and coroutines, LateUpdate, deferred destroys; one-frame input cleared
+        // one frame: time moves on; Start, Update, due invokes and coroutines, deferred destroys; one-frame input cleared
         public static void Step()
         {
             frame++;
@@ -57,9 +57,9 @@ namespace UnityEngine
                 if (frame >= c.readyFrame && time >= c.readyTime - 1e-6) Advance(c);
             }
             coroutines.RemoveAll(c => c.done);
-            foreach (var mb in snap) if (Runnable(mb) && mb.engStarted) Call(mb, "LateUpdate", null);
-            foreach (var d in destroys.ToArray())
-                if (time >= d.Value - 1e-6) { destroys.Remove(d); DestroyNow(d.Key); }
+            var due = destroys.ToArray();
+            destroys.Clear();
+            foreach (var d in due) DestroyNow(d);
             Input.EndFrame();
         }
 
@@ -70,22 +70,17 @@ namespace UnityEngine
             for (int i = 0; i < n && !QuitRequested; i++) Step();
         }
 
-        public static int FrameCount { get { return frame; } }
+        // Application.Quit: the live behaviours get OnApplicationQuit, as Unity sends it when the player quits
+        internal static void SendApplicationQuit()
+        {
+            foreach (var mb in behaviours.ToArray())
+                if (Object.Alive(mb) && mb.engAwoken && mb.gameObject.activeInHierarchy) Call(mb, "OnApplicationQuit", null);
+        }
 
-        // live scene objects without a parent, in creation order (for the host and EventSystem)
+        // live scene objects without a parent, in creation order (for EventSystem)
         public static GameObject[] SceneRoots()
         {
             return objects.Where(o => Object.Alive(o) && o.transform.parent is null).ToArray();
-        }
-
-        public static void SendApplicationPause(bool paused) { SendAll("OnApplicationPause", paused); }
-        public static void SendApplicationFocus(bool focused) { SendAll("OnApplicationFocus", focused); }
-        public static void SendApplicationQuit() { SendAll("OnApplicationQuit", null); }
-        static void SendAll(string message, object arg)
-        {
-            foreach (var mb in behaviours.ToArray())
-                if (Object.Alive(mb) && mb.engAwoken && mb.gameObject.activeInHierarchy)
-                    Call(mb, message, arg is null ? null : new[] { arg });
         }
 
         // a fresh start for tests: every scene object destroyed at once, time, input, quit flag, random seed, caches, alerts reset
@@ -99,7 +94,6 @@ namespace UnityEngine
             Random.Reseed();
             Resources.Reset();
             AndroidDevice.Reset();
-            Application.lastOpenedURL = null;
         }
 
         static bool Runnable(MonoBehaviour mb)
@@ -208,9 +202,9 @@ namespace UnityEngine
 
         // ---- destroying ----
 
-        internal static void DestroyLater(Object obj, float t)
+        internal static void DestroyLater(Object obj)
         {
-            if (Object.Alive(obj)) destroys.Add(new KeyValuePair<Object, double>(obj, time + t));
+            if (Object.Alive(obj)) destroys.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -327,7 +321,7 @@ namespace UnityEngine
         internal static void StopAll(MonoBehaviour owner, bool invokesToo)
         {
             foreach (var c in coroutines.ToArray()) if (ReferenceEquals(c.owner, owner)) Stop(c);
-            if (invokesToo) CancelInvoke(owner, null);
+            if (invokesToo) invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay)
@@ -336,23 +330,12 @@ namespace UnityEngine
             invokes.Add(new InvokeCall { owner = owner, method = method, at = time + delay, frame = frame });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-        }
-
-        // live components (or GameObjects) of that type on active scene objects
+        // live components of that type on active scene objects
         internal static IEnumerable<Object> LiveObjects(Type type)
         {
             foreach (var go in objects.ToArray())
             {
                 if (!Object.Alive(go) || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) yield return go;
                 foreach (var c in go.components.ToArray())
                     if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
@@ -364,30 +347,28 @@ namespace UnityEngine
         public static float time { get { return (float)Engine.time; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.time; } }
         public static int frameCount { get { return Engine.frame; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     // set by the host: the mouse button state stays until changed; key presses and releases last one frame
     public static class Input
     {
-        static bool held, down, up;
+        static bool held, up;
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
         // FOR THE HOST
-        public static void SetMouseButton(bool pressed) { if (pressed && !held) down = true; held = pressed; }
+        public static void SetMouseButton(bool pressed) { held = pressed; }
         public static void SetMouseButtonUp() { held = false; up = true; }
         public static void SetKeyDown(KeyCode key) { keysDown.Add(key); }
 
-        internal static void EndFrame() { down = false; up = false; keysDown.Clear(); }
+        internal static void EndFrame() { up = false; keysDown.Clear(); }
         internal static void Reset() { EndFrame(); held = false; multiTouchEnabled = true; }
     }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -95,14 +94,14 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !activeInHierarchy) return default(T);
+            if (!activeInHierarchy) return default(T);
             var own = GetComponent<T>();
             if (own != null) return own;
             foreach (var ch in m_Transform.children)
             {
-                var found = ch.gameObject.GetComponentInChildren<T>(includeInactive);
+                var found = ch.gameObject.GetComponentInChildren<T>();
                 if (found != null) return found;
             }
             return default(T);
@@ -121,17 +120,6 @@ namespace UnityEngine
             foreach (var ch in m_Transform.children) ch.gameObject.Collect(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = m_Transform; !(t is null); t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         // calls the method on every MonoBehaviour of this object
         public void SendMessage(string methodName, object value = null)
         {
@@ -142,20 +130,9 @@ namespace UnityEngine
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        // active scene objects only; a name with '/' is a path from a root object
+        // active scene objects only
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (var go in Engine.objects.ToArray())
-                    if (Alive(go) && go.transform.parent is null && go.name == parts[0])
-                    {
-                        var t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
-                        if (t && t.gameObject.activeInHierarchy) return t.gameObject;
-                    }
-                return null;
-            }
             foreach (var go in Engine.objects.ToArray())
                 if (Alive(go) && go.activeInHierarchy && go.name == name) return go;
             return null;
@@ -171,13 +148,10 @@ namespace UnityEngine
         internal override string GetName() { return m_GameObject?.name; }
         internal override void SetName(string value) { if (!(m_GameObject is null)) m_GameObject.name = value; }
 
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
+        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -195,6 +169,5 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) Engine.EnabledChanged(mb);
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 }

@@ -1,14 +1,11 @@
-// Stand-in for UnityEngine.SceneManagement and UnityEngine.SocialPlatforms: the game only names them in using lines (one scene, no social platform).
+// Stand-in for UnityEngine.SceneManagement and UnityEngine.SocialPlatforms: the game only names them in using lines
+// (one scene, no social platform) and uses none of their types, so the namespaces just have to exist.
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager { }
+    internal static class StandIn { }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
+    internal static class StandIn { }
 }

@@ -35,19 +35,10 @@ namespace UnityEngine
 
         public override string ToString() { return (name ?? "") + " (" + GetType().FullName + ")"; }
 
-        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object
+        // the game copies GameObjects (prefabs and scene objects) only
+        public static T Instantiate<T>(T original) where T : Object
         {
-            if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src is null)
-            {
-                var copy = (Object)original.MemberwiseClone();
-                copy.destroyed = false;
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            if (!(original is GameObject src) || !Alive(src)) throw new ArgumentException("The Object you want to instantiate is null or not a GameObject.");
             var map = new Dictionary<Object, Object>();
             var pairs = new List<Component>();
             GameObject root;
@@ -57,11 +48,10 @@ namespace UnityEngine
                 root = CopyTree(src, map, pairs);
                 root.name = src.name + "(Clone)";
                 foreach (var c in pairs) CopyFields(c, map[c], map, 0);
-                if (!(parent is null)) root.transform.SetParent(parent, worldPositionStays);
             }
             finally { quiet--; }
             Engine.Activate(root);
-            return (T)map[original];
+            return (T)(Object)root;
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map, List<Component> pairs)
@@ -133,9 +123,9 @@ namespace UnityEngine
             return copy;
         }
 
-        // deferred to the end of the frame (or after t seconds)
-        public static void Destroy(Object obj, float t = 0f) { Engine.DestroyLater(obj, t); }
-        public static void DestroyObject(Object obj, float t = 0f) { Engine.DestroyLater(obj, t); }
+        // deferred to the end of the frame
+        public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
+        public static void DestroyObject(Object obj) { Engine.DestroyLater(obj); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
@@ -154,13 +144,8 @@ namespace UnityEngine
     }
 
     // Resources.Load(...) as SomeSettings
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-    }
+    public class ScriptableObject : Object { }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }

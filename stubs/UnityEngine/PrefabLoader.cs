@@ -1,12 +1,10 @@
 // Stands in for Unity's prefab assets: reads a JSON prefab (src/Resources/<path>.prefab, form in DESIGN.md "Prefabs")
 // into a GameObject tree built as an asset (no messages until Instantiate copies it into the scene).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -15,7 +13,6 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
-        static bool scannedFolder;
 
         internal static GameObject Load(string filePath)
         {
@@ -44,47 +41,17 @@ namespace UnityEngine
             var go = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : "GameObject");
             if (!(parent is null)) go.transform.SetParent(parent, false);
             if (e.TryGetProperty("components", out var comps))
-            {
-                var listed = new List<(Type type, JsonElement fields)>();
-                foreach (var p in comps.EnumerateObject()) listed.Add((FindType(p.Name), p.Value));
-                // a listed class that another listed one derives from is not added again: its fields go to the derived one
-                var made = new List<Component>();
-                foreach (var (t, _) in listed)
-                    if (!listed.Exists(o => o.type != t && t.IsAssignableFrom(o.type))) made.Add(go.AddComponent(t));
-                foreach (var (t, fields) in listed)
-                    pending.Add((made.Find(c => t.IsInstanceOfType(c)), fields));
-            }
+                foreach (var p in comps.EnumerateObject()) pending.Add((go.AddComponent(FindType(p.Name)), p.Value));
             if (e.TryGetProperty("children", out var children))
                 foreach (var ch in children.EnumerateArray()) Build(ch, go.transform, pending);
             if (e.TryGetProperty("active", out var a) && !a.GetBoolean()) go.SetActive(false);
             return go;
         }
 
-        // a Component class by name (or full name) among the stand-in's and the game's assemblies
+        // a Component class by name among the stand-in's and the game's assemblies (the game's is loaded: its code asked for the prefab)
         static Type FindType(string name)
         {
             if (types.TryGetValue(name, out var found)) return found;
-            var hits = Search(name);
-            if (hits.Count == 0 && !scannedFolder)
-            {
-                // the game's assembly may not be loaded yet: load the program folder's assemblies once
-                scannedFolder = true;
-                foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-                {
-                    try { AssemblyLoadContext.Default.LoadFromAssemblyName(AssemblyName.GetAssemblyName(dll)); }
-                    catch (Exception) { }
-                }
-                hits = Search(name);
-            }
-            var exact = hits.Find(t => t.FullName == name);
-            if (exact != null) hits = new List<Type> { exact };
-            if (hits.Count != 1)
-                throw new TypeLoadException("prefab component '" + name + "': " + (hits.Count == 0 ? "no such class" : "ambiguous, give the full name"));
-            return types[name] = hits[0];
-        }
-
-        static List<Type> Search(string name)
-        {
             var hits = new List<Type>();
             Assembly stubs = typeof(Component).Assembly;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
@@ -94,10 +61,12 @@ namespace UnityEngine
                 try { all = asm.GetTypes(); }
                 catch (ReflectionTypeLoadException ex) { all = ex.Types; }
                 foreach (var t in all)
-                    if (t != null && typeof(Component).IsAssignableFrom(t) && (t.Name == name || t.FullName == name) && !hits.Contains(t))
+                    if (t != null && typeof(Component).IsAssignableFrom(t) && t.Name == name)
                         hits.Add(t);
             }
-            return hits;
+            if (hits.Count != 1)
+                throw new TypeLoadException("prefab component '" + name + "': " + (hits.Count == 0 ? "no such class" : "ambiguous"));
+            return types[name] = hits[0];
         }
 
         // an instance field (any access, base classes included) or else a public settable property
@@ -118,10 +87,8 @@ namespace UnityEngine
 
         static object Convert(JsonElement v, Type t, GameObject root)
         {
-            if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
             if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
             if (t == typeof(bool)) return v.GetBoolean();
-            if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString()) : Enum.ToObject(t, v.GetInt64());
             if (t.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
             if (t.IsArray)
             {
@@ -130,12 +97,6 @@ namespace UnityEngine
                 int i = 0;
                 foreach (var e in v.EnumerateArray()) arr.SetValue(Convert(e, et, root), i++);
                 return arr;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var list = (IList)Activator.CreateInstance(t);
-                foreach (var e in v.EnumerateArray()) list.Add(Convert(e, t.GetGenericArguments()[0], root));
-                return list;
             }
             if (typeof(Object).IsAssignableFrom(t)) return Reference(v.GetString(), t, root);
             if (t.IsValueType && v.ValueKind == JsonValueKind.Array)
@@ -152,23 +113,15 @@ namespace UnityEngine
                     return ctor.Invoke(args);
                 }
             }
-            if (v.ValueKind == JsonValueKind.Object)
-            {
-                // a plain serializable class or struct: its fields by name
-                object o = Activator.CreateInstance(t, true);
-                foreach (var f in v.EnumerateObject()) SetMember(o, f.Name, f.Value, root);
-                return o;
-            }
             throw new FormatException("cannot make a " + t.Name + " of " + v.GetRawText());
         }
 
-        // "@path": another prefab; "#name": a placeholder asset; else a path from this prefab's root ("" or "." = root)
+        // "@path": another prefab; "#name": a placeholder asset; else a path from this prefab's root ("." = root)
         static Object Reference(string s, Type t, GameObject root)
         {
-            bool sceneType = t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
-            if (!sceneType && t != typeof(Object))
+            if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
             {
-                // Resources.Load<T>: a blank placeholder Sprite/Texture/AudioClip/Font named after the text
+                // Resources.Load<T>: a blank placeholder Sprite/AudioClip named after the text
                 var load = Array.Find(typeof(Resources).GetMethods(), m => m.Name == "Load" && m.IsGenericMethodDefinition);
                 return load.MakeGenericMethod(t).Invoke(null, new object[] { s.TrimStart('#') }) as Object
                     ?? throw new FormatException("no " + t.Name + " '" + s + "'");
@@ -178,11 +131,11 @@ namespace UnityEngine
                 go = Resources.Load<GameObject>(s.Substring(1)) ?? throw new FileNotFoundException("no prefab '" + s.Substring(1) + "'");
             else
             {
-                Transform at = s == "" || s == "." ? root.transform : root.transform.Find(s);
+                Transform at = s == "." ? root.transform : root.transform.Find(s);
                 if (at is null) throw new FormatException("no object '" + s + "' in the prefab");
                 go = at.gameObject;
             }
-            if (t == typeof(GameObject) || t == typeof(Object)) return go;
+            if (t == typeof(GameObject)) return go;
             return go.GetComponent(t) ?? throw new FormatException("'" + s + "' has no " + t.Name);
         }
     }

@@ -18,10 +18,10 @@ namespace UnityEngine
         string m_Error;
         byte[] m_Bytes = new byte[0];
         Texture2D m_Texture;
+        readonly string url;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -60,16 +60,13 @@ namespace UnityEngine
             catch (Exception e) { m_Error = e is TaskCanceledException ? "timed out" : e.GetBaseException().Message; }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { Complete(); return true; } }
         public string error { get { Complete(); return m_Error; } }
-        public byte[] bytes { get { Complete(); return m_Bytes; } }
         public string text { get { Complete(); return Encoding.UTF8.GetString(m_Bytes); } }
         // images are not decoded: a blank texture
-        public Texture2D texture { get { Complete(); return m_Texture ?? (m_Texture = new Texture2D(8, 8) { name = url }); } }
+        public Texture2D texture { get { Complete(); return m_Texture ?? (m_Texture = new Texture2D(8) { name = url }); } }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
     }
 
     public class WWWForm

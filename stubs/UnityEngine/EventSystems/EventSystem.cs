@@ -5,25 +5,14 @@ using System;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position;
-        public GameObject pointerPress;   // the object that took the press (down/up/click)
-        public GameObject pointerEnter;   // the object entered or left (enter/exit)
-    }
+    // no handler reads the event's data
+    public class PointerEventData { }
 
     public abstract class UIBehaviour : MonoBehaviour
     {
@@ -66,7 +55,7 @@ namespace UnityEngine.EventSystems
             if (target == null) return false;
 
             EventSystem es = current;
-            var data = new PointerEventData(es) { position = target.transform.position, pointerPress = target, pointerEnter = target };
+            var data = new PointerEventData();
             switch (kind)
             {
                 case "down":

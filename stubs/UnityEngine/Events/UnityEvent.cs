@@ -1,9 +1,8 @@
-// Stands in for Unity's UnityEngine.Events (UnityAction delegates, UnityEvent with 0..2 arguments): plain listener lists.
+// Stands in for Unity's UnityEngine.Events (UnityAction delegates, UnityEvent with 1 or 2 arguments): plain listener lists.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
@@ -12,14 +11,8 @@ namespace UnityEngine.Events
         protected readonly List<TAction> calls = new List<TAction>();
         public void AddListener(TAction call) { if (call != null) calls.Add(call); }
         public void RemoveListener(TAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         // a copy, so a listener may add or remove listeners while the event runs
         protected TAction[] Calls() { return calls.ToArray(); }
-    }
-
-    public class UnityEvent : UnityEventBase<UnityAction>
-    {
-        public void Invoke() { foreach (var c in Calls()) c(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>

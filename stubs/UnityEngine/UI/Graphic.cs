@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.UI graphics (Graphic, Text, Image, RawImage): data holders, nothing is drawn.
+// Stands in for Unity's UnityEngine.UI graphics (Graphic, Text, Image): data holders, nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -45,11 +45,5 @@ namespace UnityEngine.UI
     {
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-    }
-
-    public class RawImage : Graphic
-    {
-        [SerializeField] Texture m_Texture;
-        public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
     }
 }

@@ -14,15 +14,13 @@ namespace UnityEngine.UI
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
         public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public Vector2 velocity { get; set; }
+        public Vector2 velocity { get; }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
-    public abstract class LayoutGroup : UIBehaviour { }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
         [SerializeField] Vector2 m_CellSize = new Vector2(100f, 100f);
         [SerializeField] Vector2 m_Spacing;
@@ -33,7 +31,7 @@ namespace UnityEngine.UI
         public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = value; } }
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public abstract class HorizontalOrVerticalLayoutGroup : UIBehaviour
     {
         [SerializeField] float m_Spacing;
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }

@@ -16,7 +16,8 @@ namespace SYVORIX.UIFrame
         public static void Animate(GameObject go, Hashtable args, Action<object> done)
         {
             Hashtable tweenArgs = TweenArgs(args, done);
-            switch (GetEffect(args))
+            AY_EffectType effect = GetEffect(args);
+            switch (effect)
             {
                 case AY_EffectType.FadeIn:
                     tweenArgs["alpha"] = 0f;
@@ -28,7 +29,7 @@ namespace SYVORIX.UIFrame
                     break;
                 case AY_EffectType.SlideToLeft:
                 case AY_EffectType.SlideToRight:
-                    SlideIn(go, GetEffect(args) == AY_EffectType.SlideToLeft ? 1 : -1, tweenArgs);
+                    SlideIn(go, effect == AY_EffectType.SlideToLeft ? 1 : -1, tweenArgs);
                     break;
                 default:
                     done(null);
@@ -99,12 +100,7 @@ namespace SYVORIX.UIFrame
 
         private static AY_EffectType GetEffect(Hashtable args)
         {
-            if (!args.ContainsKey("effect"))
-            {
-                return AY_EffectType.None;
-            }
-            object effect = args["effect"];
-            return effect is AY_EffectType ? (AY_EffectType)effect : (AY_EffectType)Enum.Parse(typeof(AY_EffectType), effect.ToString());
+            return args.ContainsKey("effect") ? (AY_EffectType)args["effect"] : AY_EffectType.None;
         }
 
         // 滑动距离: the width of the layer the view lies in, else of the screen

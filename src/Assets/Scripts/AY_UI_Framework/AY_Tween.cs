@@ -109,8 +109,7 @@ namespace RalbeVex.Public
             tween.time = args.ContainsKey("time") ? ToFloat(args["time"]) : 1f;
             if (args.ContainsKey("easetype"))
             {
-                object ease = args["easetype"];
-                tween.easeType = ease is EaseType ? (EaseType)ease : (EaseType)Enum.Parse(typeof(EaseType), ease.ToString());
+                tween.easeType = (EaseType)args["easetype"];
             }
             return tween;
         }

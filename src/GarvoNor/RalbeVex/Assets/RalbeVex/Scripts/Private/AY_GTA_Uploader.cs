@@ -22,7 +22,7 @@ namespace RalbeVex.Private
 		public static void Init()
 		{
 			string text = AY_File.ReadFromFile(logListPath);
-			unsent = JSON.Parse(string.IsNullOrEmpty(text) ? "{}" : text) ?? JSON.Parse("{}");
+			unsent = JSON.Parse(string.IsNullOrEmpty(text) ? "{}" : text);
 			foreach (string key in new List<string>(unsent.Keys))
 			{
 				int n;

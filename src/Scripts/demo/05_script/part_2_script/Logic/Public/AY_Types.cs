@@ -22,11 +22,10 @@ namespace RalbeVex.Public
 		Amazon = 3
 	}
 
-	/// <summary>How a view treats the ad banner; auto: as the ad rules say.</summary>
+	/// <summary>How a view treats the ad banner.</summary>
 	public enum ADBannerMode
 	{
 		show,
-		hide,
-		auto
+		hide
 	}
 }

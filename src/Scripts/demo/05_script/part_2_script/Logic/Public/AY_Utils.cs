@@ -67,7 +67,7 @@ namespace RalbeVex.Public
 
 		public static int GetUtcDtSec()
 		{
-			return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+			return AY_GTA.GetUtcDtSec();
 		}
 
 		/// <summary>Seconds played since install: the saved total plus the running session.</summary>
