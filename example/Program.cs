@@ -2,6 +2,7 @@
 // AY_ViewManager, the event system), runs frames, and turns typed lines into touches and keys.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using SYVORIX.UIFrame;
@@ -79,14 +80,29 @@ public static class Program
 			if (field == null) Console.WriteLine("no input field");
 			else field.text = arg;
 			break;
+		case "drag":   // a finger drags the named ScrollRect's content by DX DY over 10 frames, then lifts it
+			string[] drag = arg.Split(' ');
+			GameObject dragged = EventSystem.Find(drag[0]);
+			ScrollRect scroll = dragged ? dragged.GetComponent<ScrollRect>() : null;
+			if (scroll == null) { Console.WriteLine("no scroll named " + drag[0]); return; }
+			Vector2 move = new Vector2(float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture)) / 10;
+			scroll.OnBeginDrag(new PointerEventData());
+			for (int i = 0; i < 10; i++) {
+				scroll.content.anchoredPosition += move;
+				scroll.velocity = move / Time.deltaTime;
+				Engine.Step();
+			}
+			scroll.OnEndDrag(new PointerEventData());
+			scroll.velocity = new Vector2();
+			break;
 		case "wait":
-			Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+			Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
 			return;
 		case "alert":
 			if (!AndroidDevice.AnswerAlert(int.Parse(arg))) Console.WriteLine("no alert");
 			break;
 		default:
-			Console.WriteLine("commands: show, tap NAME, down CELL, enter CELL, up, back, type TEXT, wait SECONDS, alert N, quit");
+			Console.WriteLine("commands: show, tap NAME, down CELL, enter CELL, up, back, type TEXT, drag NAME DX DY, wait SECONDS, alert N, quit");
 			return;
 		}
 		Engine.Step();
@@ -115,8 +131,10 @@ public static class Program
 			foreach (Text t in view.GetComponentsInChildren<Text>()) {
 				if (t.enabled && t.text != "") text.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
 			}
-			foreach (AY_Button b in view.GetComponentsInChildren<AY_Button>()) {
-				text.AppendLine("  (" + b.name + ")");
+			AY_Button[] buttons = view.GetComponentsInChildren<AY_Button>();
+			foreach (AY_Button b in buttons) {   // one of several same-named buttons under its parent's name
+				bool shared = Array.FindAll(buttons, o => o.name == b.name).Length > 1;
+				text.AppendLine("  (" + (shared ? b.transform.parent.name + "/" : "") + b.name + ")");
 			}
 		}
 		foreach (var alert in AndroidDevice.PendingAlerts) {

@@ -38,36 +38,47 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void Levels_ListUpToTheRecord_WithHintMarks_OpenOneToPlay()
+	public void Levels_ListFromTheRecord_DragBackToAnEarlierLevel_ReplayItWithItsHints()
 	{
 		string dir = GameRun.NewDataDir();
-		File.WriteAllText(Path.Combine(dir, "hintrecorder4.jsn"), "{\"1\":\"q_1_0_0_0\"}");   // a hint taken on level 1
-		string[] shows = GameRun.Shows(GameRun.Play(dir, "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1", "show",
-			"tap btn_MainLevel", "wait 1", "show", "tap btn_SubLevel", "wait 2", "show"));
-		Assert.Equal(26, Count(shows[0], "(btn_MainLevel)"));
-		Assert.Contains("Name: Word Smart", shows[0]);
-		Assert.Contains("Title: NOVICE", shows[1]);   // the locked levels drawn above it took no tap
-		Assert.Contains("LevelInfo: Not solved yet   1 hint used", shows[1]);
-		Assert.Equal(10, Count(shows[1], "(btn_SubLevel)"));
-		Assert.Contains("Title: Novice - 1", shows[2]);
+		File.WriteAllText(Path.Combine(dir, "apprecorder.jsn"), "{\"4letterlevel\":\"35\"}");   // at Learner (3) - 15
+		File.WriteAllText(Path.Combine(dir, "hintrecorder4.jsn"), "{\"1\":\"q_1_0_0_1\"}");   // level 1 solved with a hint
+		string output = GameRun.Play(dir, "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1", "show",
+			"drag Scroll 0 -2000", "show", "tap 4/btn_MainLevel", "tap 1/btn_MainLevel", "wait 1", "show",
+			"drag Scroll 0 -1000", "show", "tap 1/btn_SubLevel", "wait 2", "show");
+		string[] shows = GameRun.Shows(output);
+		Assert.StartsWith("[MainLevelScreen]\n  Title: 4 LETTERS\n  LevelNumber: 3\n", shows[0]);   // opened at the record
+		Assert.DoesNotContain("(1/btn_MainLevel)", shows[0]);
+		Assert.Contains("LevelNumber: 1\n  Name: Novice", shows[1]);   // the pooled buttons re-bound by the drag
+		Assert.Equal(26, Count(shows[1], "/btn_MainLevel)"));
+		Assert.Contains("nothing named 4/btn_MainLevel", output);   // a locked level takes no tap
+		Assert.Contains("Title: NOVICE", shows[2]);
+		Assert.DoesNotContain("(1/btn_SubLevel)", shows[2]);
+		Assert.Contains("LevelName: Level 1\n  LevelInfo: Solved   1 hint used", shows[3]);
+		Assert.Equal(10, Count(shows[3], "/btn_SubLevel)"));
+		Assert.Contains("Title: Novice - 1", shows[4]);
+		Assert.Contains("Hint: S", shows[4]);   // the kept hint
 	}
 
 	[Fact]
 	public void Help_DialogsOpenAndClose_BackClosesTheTopView()
 	{
 		string[] shows = GameRun.Shows(GameRun.Play(GameRun.NewDataDir(), "tap btn_Play", "wait 1", "tap btn_Mode4", "wait 1",
-			"tap btn_MainLevel", "wait 1", "tap btn_SubLevel", "wait 2", "tap btn_CloseDialog", "wait 1",
-			"tap btn_Help", "wait 1", "tap btn_HTPHelp", "wait 1", "show", "tap btn_CloseDialog", "wait 1",
-			"tap btn_Stack", "wait 1", "show", "tap btn_CloseDialog", "wait 1", "show",
+			"tap btn_MainLevel", "wait 1", "tap btn_SubLevel", "wait 2", "show", "tap btn_CloseDialog", "wait 1",
+			"tap btn_Help", "wait 1", "tap btn_HTPHelp", "wait 1", "show", "drag Pages -600 0", "wait 1", "show",
+			"tap btn_CloseDialog", "wait 1", "tap btn_Stack", "wait 1", "show", "tap btn_CloseDialog", "wait 1", "show",
 			"back", "wait 1", "show", "back", "wait 1", "show"));
-		Assert.Contains("[HelpDialog]", shows[0]);
-		Assert.EndsWith("[HowToPlayDialog]\n  (btn_CloseDialog)\n", shows[0]);
-		Assert.EndsWith("[StackDialog]\n  (btn_CloseDialog)\n", shows[1]);
-		Assert.DoesNotContain("[HowToPlayDialog]", shows[1]);
-		Assert.EndsWith("(btn_SupportConfig)\n", shows[2]);   // HelpDialog on top again
-		Assert.DoesNotContain("Dialog]", shows[3]);
-		Assert.Contains("[PlayGroundScreen]", shows[3]);
-		Assert.Contains("[SubLevelScreen]", shows[4]);
+		const string page1 = "[HowToPlayDialog]\n  Title: Spell the words\n  Contenet: Swipe over touching letters";
+		Assert.Contains(page1, shows[0]);   // the first level's own how-to-play
+		Assert.Contains("[HelpDialog]", shows[1]);
+		Assert.Contains(page1, shows[1]);
+		Assert.Contains("Title: Letters fall\n  Contenet: The letters of a word you found leave the grid", shows[2]);   // dragged to page 2
+		Assert.Contains("[StackDialog]\n  Title: Stuck?\n  Contenet: The letters you use for one word", shows[3]);
+		Assert.DoesNotContain("[HowToPlayDialog]", shows[3]);
+		Assert.EndsWith("(btn_SupportConfig)\n", shows[4]);   // HelpDialog on top again
+		Assert.DoesNotContain("Dialog]", shows[5]);
+		Assert.Contains("[PlayGroundScreen]", shows[5]);
+		Assert.Contains("[SubLevelScreen]", shows[6]);
 	}
 
 	[Fact]

@@ -42,16 +42,23 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected) { m_Selected = selected; }
 
-        // FOR THE HOST: kind is "down", "up", "click", "enter" or "exit". Picks the top object named objectName
-        // (drawn last: depth-first over the scene roots and their children, later siblings on top) that is
-        // active in the hierarchy and not under a CanvasGroup that blocks raycasts or is not interactable,
-        // then sends the event to the handlers of the first object, from it up through its parents, that has
-        // any. Returns whether such an object was found.
-        public static bool Send(string objectName, string kind)
+        // FOR THE HOST: the top object named objectName (drawn last: depth-first over the scene roots and their
+        // children, later siblings on top) that is active in the hierarchy and not under a CanvasGroup that
+        // blocks raycasts or is not interactable. "Parent/Name" names it with its parent's name, as "show" prints it.
+        public static GameObject Find(string objectName)
         {
             GameObject target = null;
             foreach (GameObject root in Engine.SceneRoots())
                 target = FindTop(root.transform, objectName) ?? target;
+            return target;
+        }
+
+        // FOR THE HOST: kind is "down", "up", "click", "enter" or "exit". Sends the event to the top object named
+        // objectName (see Find), to the handlers of the first object, from it up through its parents, that has
+        // any. Returns whether such an object was found.
+        public static bool Send(string objectName, string kind)
+        {
+            GameObject target = Find(objectName);
             if (target == null) return false;
 
             EventSystem es = current;
@@ -77,10 +84,18 @@ namespace UnityEngine.EventSystems
         {
             GameObject go = t.gameObject;
             if (!go.activeSelf || Blocks(go)) return null;
-            GameObject found = go.name == name ? go : null;
+            GameObject found = Named(t, name) ? go : null;
             for (int i = 0; i < t.childCount; i++)
                 found = FindTop(t.GetChild(i), name) ?? found;
             return found;
+        }
+
+        // "Name", or "Parent/Name" where Parent names t's parent the same way
+        static bool Named(Transform t, string name)
+        {
+            int slash = name.LastIndexOf('/');
+            if (slash < 0) return t.name == name;
+            return t.name == name.Substring(slash + 1) && t.parent != null && Named(t.parent, name.Substring(0, slash));
         }
 
         static bool Blocks(GameObject go)

@@ -14,7 +14,7 @@ namespace UnityEngine.UI
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
         public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public Vector2 velocity { get; }
+        public Vector2 velocity { get; set; }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }
