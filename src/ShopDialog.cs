@@ -93,6 +93,7 @@ public class ShopDialog : AY_DialogView
 		SYVORIX.UIFrame.AY_ViewManager.defaultInstance.SetEnable ();
 		SYVORIX.UIFrame.AY_ViewManager.SetLoadingHud (false, 8, false);
 		if (feedback == 0) {
+			AY_ViewManager.defaultInstance.Dispatch ("UpdateHintCount");
 		} else if (feedback == 1) {
 			AY_ViewManager.defaultInstance.DefPopupDialog ("ShopFailedDialog");
 		} else if (feedback == 2) {

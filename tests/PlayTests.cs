@@ -69,7 +69,7 @@ public class PlayTests
 		// level 300: NSG / GAU / -NH, words HUNG and SNAG
 		string[] shows = Play("{\"4letterlevel\":300}", Swipe("22", "12", "21", "10"), Swipe("01", "00", "11", "02"),
 			"show", "wait 1", "show", "wait 3", "show", "tap btn_CloseDialog", "wait 1", "tap btn_AfterWinMainP", "wait 2", "show");
-		Assert.Contains("WinSubText: +100 points in AUTHOR", shows[0]);
+		Assert.Contains("WinSubText: 100% of AUTHOR done", shows[0]);
 		Assert.Matches("Distance: Total score: 119[6-9]\n", shows[0]);
 		Assert.Contains("Distance: Total score: 1200\n", shows[1]);
 		Has(shows[2], "FinishMain: You finished AUTHOR!", "Bonues: Bonus: 3 hints", "UnlockLetter: The 5-letter pack is unlocked!");

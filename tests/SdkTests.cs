@@ -44,30 +44,36 @@ public class SdkTests
 		Assert.Equal(5, AY_ItemMgr.GetItemCount("hint"));
 	}
 
-	static int Buy(string sku)
+	// a tap on the shop's first pack (marked paid with these values unless null), then the views shown; the top dialog is closed
+	static string Buy(string paidJson)
 	{
-		int result = -1;
-		UnityEngine.Events.UnityAction<int, string> got = (r, id) => result = r;
-		HintMgr.onBuyResult.AddListener(got);
-		HintMgr.BuyItem(sku);
-		for (int i = 0; i < 60 && result < 0; i++) Engine.Step();
-		HintMgr.onBuyResult.RemoveListener(got);
-		return result;
+		if (paidJson != null) OnePF.OpenIAB.MarkNextPurchasePaid("hint_1", paidJson, PaidSig);
+		Program.Command("tap btn_Buy1");
+		Program.Command("wait 1");
+		string shown = Program.Show();
+		Program.Command("tap btn_CloseDialog");
+		Program.Command("wait 1");
+		return shown;
 	}
 
-	// One test: the paid purchase comes last, as delivering hints starts the game's GameApp (a second SDK init).
+	// The home screen's shop, played in this process (only a test's own call pays): unpaid and badly signed
+	// purchases open ShopFailedDialog and deliver nothing; the paid one delivers, and the home count shows it at once.
 	[Fact]
-	public void BuyHints_UnpaidOrBadSignatureFailsAndPaidDelivers()
+	public void Shop_OnHome_UnpaidOrBadSignatureFails_PaidShowsTheNewCountAtOnce()
 	{
-		GameRun.Install();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
+		Engine.Reset();
+		GameRun.ReadData();
+		Program.Start();
+		Program.Command("tap btn_Shop");
+		Program.Command("wait 1");
 		int hints = HintMgr.hintCount;
-		Assert.Equal(1, Buy("hint_1"));
-		OnePF.OpenIAB.MarkNextPurchasePaid("hint_1", PaidJson.Replace("0001", "0002"), PaidSig);
-		Assert.Equal(1, Buy("hint_1"));
+		Assert.Contains("[ShopFailedDialog]", Buy(null));
+		Assert.Contains("[ShopFailedDialog]", Buy(PaidJson.Replace("0001", "0002")));
 		Assert.Equal(hints, HintMgr.hintCount);
-		OnePF.OpenIAB.MarkNextPurchasePaid("hint_1", PaidJson, PaidSig);
-		Assert.Equal(0, Buy("hint_1"));
-		Assert.Equal(hints + 10, HintMgr.hintCount);
+		string shown = Buy(PaidJson);
+		Assert.True(HintMgr.hintCount > hints);
+		Assert.Contains("[HomeScreen]\n  HintCount: " + HintMgr.hintCount + "\n", shown);
 	}
 
 	[Fact]

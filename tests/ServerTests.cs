@@ -61,13 +61,18 @@ public class ServerTests : IDisposable
 	public async System.Threading.Tasks.Task LeaderBoard_AfterConnect_RanksThePlayerAmongFriendsByServerValues()
 	{
 		using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
+		{
 			foreach (var (id, level) in new[] { ("10000000000000002", 5), ("10000000000000003", 50), ("10000000000000004", 20) })
-				(await http.PostAsync(url + "/fb2/", new StringContent("a=set&n=Level&fbu=" + id + "&v=" + level))).EnsureSuccessStatusCode();
+				(await http.PostAsync(url + "/fb2/", new StringContent("a=set&n=Level&fbu=" + id + "&v=" + level + "&n1=Stars&v1=" + id[^1]))).EnsureSuccessStatusCode();
+			// "*": every value kept for the player, each with its time
+			Assert.Matches("^\\{\"response\":\\{\"10000000000000003\":\\{\"Level\":\"50\",\"Level_dt\":\"\\d+\",\"Stars\":\"3\",\"Stars_dt\":\"\\d+\"\\}\\}\\}$",
+				await (await http.PostAsync(url + "/fb2/", new StringContent("a=get&n=*&fbu=10000000000000003"))).Content.ReadAsStringAsync());
+		}
 		string dir = GameRun.NewDataDir();
 		File.WriteAllText(Path.Combine(dir, "apprecorder.jsn"), "{\"4letterlevel\":\"13\"}");   // 12 levels of 4 letters: 48
 		string[] shows = Shows(GameRun.PlayWithServer(dir, url, "tap btn_LeaderBoard", "wait 1", "tap btn_ConnectFB", "wait 2", "show"));
-		Assert.StartsWith("[LeaderBoardScreen]\n  rankText: 1\n  FBName: Ben Carter\n  rankText: 2\n  FBName: You\n"
-			+ "  rankText: 3\n  FBName: Cara Diaz\n  rankText: 4\n  FBName: Ann Baker\n", shows[0]);
+		Assert.StartsWith("[LeaderBoardScreen]\n  rankText: 1\n  FBName: Ben Carter\n  info: 50\n  rankText: 2\n  FBName: You\n  info: 48\n"
+			+ "  rankText: 3\n  FBName: Cara Diaz\n  info: 20\n  rankText: 4\n  FBName: Ann Baker\n  info: 5\n", shows[0]);
 	}
 
 	[Fact]

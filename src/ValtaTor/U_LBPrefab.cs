@@ -27,6 +27,7 @@ public class U_LBPrefab : MonoBehaviour {
     }
 
     public static void SetInfo(U_LBPrefab temp, RalbeVex.Public.FBFriend friend) {
+        temp.info.text = friend.property["Level"];
     }
 
     static void SetNameRankCup(U_LBPrefab temp, int rank) {

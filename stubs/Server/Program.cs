@@ -99,7 +99,7 @@ string Redeem(JsonNode req)
 }
 
 // /fb2/ a=set: fbu, n/v[/t=large] then n1/v1[/t1].. ; t=large keeps the larger number. Answer {"result":1}.
-// /fb2/ a=get: fbu "id1,id2,..", n "name1,name2"; each value comes with "<name>_dt" (seconds of its last set):
+// /fb2/ a=get: fbu "id1,id2,..", n "name1,name2" or "*" (all); each value comes with "<name>_dt" (seconds of its last set):
 // {"response":{"id1":{"name1":"12","name1_dt":"1700000000"},"id2":{}}}
 string Fb(Dictionary<string, string> f)
 {
@@ -128,7 +128,7 @@ string Fb(Dictionary<string, string> f)
 	{
 		var o = new JsonObject();
 		if (fbValues.TryGetValue(u, out var vals))
-			foreach (var name in names)
+			foreach (var name in names.Contains("*") ? vals.Keys.ToArray() : names)
 				if (vals.TryGetValue(name, out var v))
 				{
 					o[name] = v.value;
