@@ -72,7 +72,7 @@ public class SdkTests
 		Assert.Contains("[ShopFailedDialog]", Buy(PaidJson.Replace("0001", "0002")));
 		Assert.Equal(hints, HintMgr.hintCount);
 		string shown = Buy(PaidJson);
-		Assert.True(HintMgr.hintCount > hints);
+		Assert.True(HintMgr.hintCount > hints);   // 10 more, twice over if another test here started the SDK (its store events are static)
 		Assert.Contains("[HomeScreen]\n  HintCount: " + HintMgr.hintCount + "\n", shown);
 	}
 
