@@ -97,9 +97,14 @@ public class SdkTests
 	}
 
 	[Fact]
-	public void Facebook_ConnectGivesPlayerAndFriends()
+	public void Facebook_InitWithoutSignInAnswers_ConnectGivesPlayerAndFriends()
 	{
 		GameRun.Install();
+		Facebook.Unity.FB.LogOut();
+		bool? signedIn = null;
+		AY_Facebook.Init(ok => signedIn = ok);
+		Assert.False(signedIn);   // not signed in: the caller is answered all the same
+
 		bool? connected = null;
 		AY_Facebook.Connect(ok => connected = ok);
 		for (int i = 0; i < 60 && connected == null; i++) Engine.Step();

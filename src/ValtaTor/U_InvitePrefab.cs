@@ -46,7 +46,11 @@ public class U_InvitePrefab : MonoBehaviour {
         while(!picWWW.isDone) {
             yield return new WaitForSeconds(1f);
         }
-        Rect textureRect = new Rect(0f, 0f, picWWW.texture.width, picWWW.texture.width);
-        temp.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
+        if (string.IsNullOrEmpty(picWWW.error)) {
+            int side = Mathf.Min(picWWW.texture.width, picWWW.texture.height);
+            Rect textureRect = new Rect(0f, 0f, side, side);
+            temp.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
+        }
+        picWWW.Dispose();
     }
 }

@@ -53,11 +53,13 @@ public class U_LBPrefab : MonoBehaviour {
         while (!picWWW.isDone) {
             yield return new WaitForSeconds(1f);
         }
-        Rect textureRect = new Rect(0f, 0f, picWWW.texture.width, picWWW.texture.width);
+        int side = Mathf.Min(picWWW.texture.width, picWWW.texture.height);
+        Rect textureRect = new Rect(0f, 0f, side, side);
         temp.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
         if (!String.IsNullOrEmpty(picWWW.error)) {
             temp.pic.sprite = temp.unknowperson;
         }
+        picWWW.Dispose();
     }
 
     internal static void SetActive(U_LBPrefab temp, bool ifActive) {

@@ -62,12 +62,13 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width { get; internal set; }
+        public int height { get; internal set; }
     }
 
     public class Texture2D : Texture
     {
         static Texture2D white;
-        internal Texture2D(int width) { this.width = width; }
+        internal Texture2D(int width) { this.width = height = width; }
         public static Texture2D whiteTexture { get { return white ?? (white = new Texture2D(4) { name = "UnityWhite" }); } }
     }
 

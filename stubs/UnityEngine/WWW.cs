@@ -66,6 +66,8 @@ namespace UnityEngine
         // images are not decoded: a blank texture
         public Texture2D texture { get { Complete(); return m_Texture ?? (m_Texture = new Texture2D(8) { name = url }); } }
 
+        public void Dispose() { if (request != null && request.IsCompletedSuccessfully) request.Result.Dispose(); }
+
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
     }
 

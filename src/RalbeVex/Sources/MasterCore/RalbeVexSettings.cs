@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace RalbeVex
@@ -7,7 +8,9 @@ namespace RalbeVex
 		/// <summary>When the game's assembly was built (UTC).</summary>
 		public static string GetBuildTime ()
 		{
-			return File.GetLastWriteTimeUtc (typeof(RalbeVexSettings).Assembly.Location).ToString ("yyyy-MM-dd HH:mm:ss") + " UTC";
+			// a player built into one file has no assembly location: its executable was built with it
+			string path = typeof(RalbeVexSettings).Assembly.Location;
+			return File.GetLastWriteTimeUtc (path != "" ? path : Environment.ProcessPath).ToString ("yyyy-MM-dd HH:mm:ss") + " UTC";
 		}
 	}
 }

@@ -40,6 +40,8 @@ namespace RalbeVex.Public
 							callback (ret == AY_ERROR.SUCCEED);
 						}
 					});
+				} else if (callback != null) {
+					callback (false);
 				}
 				FB.ActivateApp ();
 			});
@@ -155,6 +157,8 @@ namespace RalbeVex.Public
 						}
 					}
 				});
+			} else if (callback != null) {
+				callback (false);
 			}
 		}
 
@@ -320,6 +324,8 @@ namespace RalbeVex.Public
 						}
 					}
 				});
+			} else if (callback != null) {
+				callback (false);
 			}
 		}
 
@@ -391,7 +397,7 @@ namespace RalbeVex.Public
 						// you can iterate over the list and use TryGetValue and cast calls
 						Dictionary<string, object> tempdictionary = item as Dictionary<string, object>;
 						if ((string)((Dictionary<string, object>)tempdictionary ["application"]) ["id"] == FB.AppId
-							&& (string)((Dictionary<string, object>)tempdictionary ["to"]) ["id"] == me.fbId) {    
+							&& (string)((Dictionary<string, object>)tempdictionary ["to"]) ["id"] == GetUserId ()) {    
 							if (tempdictionary.TryGetValue ("action_type", out temp)) {
 								if ((string)temp == "send" || (string)temp == "askfor") {
 									invitedrequests.Add ((string)tempdictionary ["id"], item);
@@ -672,7 +678,7 @@ namespace RalbeVex.Public
 				} else {
 					finalRet = AY_ERROR.FAIL;
 					Dictionary<string, object> errorR = Json.Deserialize (iGraphResult.RawResult) as Dictionary<string, object>;
-					if (errorR.ContainsKey ("error")) {
+					if (errorR != null && errorR.ContainsKey ("error")) {
 						Dictionary<string, object> errorE = errorR ["error"] as Dictionary<string, object>;
 						if (errorE != null) {
 							if (errorE.ContainsKey ("type")) {
@@ -794,14 +800,13 @@ namespace RalbeVex.Public
 		static void Login (FacebookDelegate<ILoginResult> callback)
 		{
 			FacebookDelegate<ILoginResult> loginCallback = delegate(ILoginResult iloginResult) {
-				if (!string.IsNullOrEmpty(iloginResult.Error)) {
-					if (AccessToken.CurrentAccessToken != null) {
-						FB.LogOut ();
-						Login (callback);
-					}
+				if (!string.IsNullOrEmpty(iloginResult.Error) && AccessToken.CurrentAccessToken != null) {
+					FB.LogOut ();
+					Login (callback);
+				} else {
+					callback (iloginResult);
 				}        
 			};   
-			loginCallback += callback;
 			if (FB.IsInitialized) {
 				List<string> permissions = new List<string> ();
 				permissions.Add ("public_profile");

@@ -830,6 +830,7 @@ namespace RalbeVex.Public {
 			}
 			
 			AddTodayPlaySecond(currPlaySeconds);
+			paramsJson.Remove("curr_time_session_start");   // counted: a second close adds nothing until the session starts again
 			return currPlaySeconds;
 		}
 
@@ -1049,7 +1050,7 @@ namespace RalbeVex.Public {
 		
 		private static string GetStringFromParams(string key) {
 			if (paramsJson[key] != null) {
-				return paramsJson[key].ToString();
+				return paramsJson[key].Value;
 			}
 			return "";
 		}
@@ -1451,7 +1452,7 @@ namespace RalbeVex.Public {
 			paramsTrans["open"] 		= JSON.Parse("{ v1 : \"items\", v2 : \"coins\", v3 : \"resume\" }");
 			paramsTrans["level_begin"] 		= JSON.Parse("{ v1 : \"items\", v2 : \"coins\", v3 : \"level_difficulty\", v4 : \"level_num_played\", v5 : \"level_answer\" }");
 			paramsTrans["level_end"] 		= JSON.Parse("{ v1 : \"level_passed\", v2 : \"use_items\", v3 : \"level_difficulty\", v4 : \"success_num\", v5 : \"failure_num\", v7 : \"level_trynum\", v8 : \"level_score\" }");
-			paramsTrans["iap_begin"] 	= JSON.Parse("{ v2 : \"item_id\", v3 : \"item_id\", v4 : \"event_from\", v5 : \"iap_num\", v6 : \"iap_method\" }");
+			paramsTrans["iap_begin"] 	= JSON.Parse("{ v2 : \"item_id\", v3 : \"iap_price\", v4 : \"event_from\", v5 : \"iap_num\", v6 : \"iap_method\" }");
 			paramsTrans["iap_end"] 		= JSON.Parse("{ v1 : \"buy_result\", v2 : \"item_id\", v3 : \"iap_price\", v4 : \"event_from\", v5 : \"iap_num\", v6 : \"iap_method\", v7 : \"fail_reason\" }");
 			paramsTrans["screen_enter"] 		= JSON.Parse("{ v1 : \"curr_scene\", v2 : \"prev_scene\" }");
 			paramsTrans["start_click"] 		= JSON.Parse("{ v1 : \"btn_name\" }");
@@ -1460,7 +1461,7 @@ namespace RalbeVex.Public {
 			paramsTrans["stage_unlock"] = JSON.Parse("{ v1 : \"stage_id\", v2 : \"iap_price\", v3 : \"item_get_method\" }");
 			paramsTrans["item_got"] 	= JSON.Parse("{ v1 : \"item_id\", v2 : \"item_num\", v3 : \"get_method\", v4 : \"event_from\" }");
 			paramsTrans["item_use"]   	= JSON.Parse("{ v1 : \"item_id\", v2 : \"item_num\" }");
-			paramsTrans["share"] 		= JSON.Parse("{ v1 : \"share_id\" }");
+			paramsTrans["share"] 		= JSON.Parse("{ v1 : \"event_from\", v2 : \"share_type\", v3 : \"share_content\", v4 : \"puzzle_id\" }");
 			paramsTrans["coin_got"] 	= JSON.Parse("{ v1 : \"coins\", v2 : \"coin_num\", v3 : \"get_method\", v4 : \"event_from\", v5 : \"iap_price\" }");
 			paramsTrans["set"] 			= JSON.Parse("{ v1 : \"set_id\" }");
 			paramsTrans["ad_view"] 		= JSON.Parse("{ v1 : \"ad_type\", v2 : \"ad_provider\" }");
@@ -1510,9 +1511,9 @@ namespace RalbeVex.Public {
 			
 			int checkIntevalSec = 10;
 			JSONNode recDt = JSON.Parse("{ hour : 23, min : 59, sec : 59 }");
+			bool converted = false;
 			Action actNotify6 = delegate () {
 				DateTime dt = GetUtcDt();
-				bool converted = false;
 				if (AY_Data.GetBool("sys", "tclose", false)) {
 					converted = true;
 					AY_Data.SetBool("sys", "tclose", false, true);
@@ -1521,7 +1522,7 @@ namespace RalbeVex.Public {
 						recDt["hour"].AsInt = dt3.Hour;
 						recDt["min"].AsInt = dt3.Minute + 1;
 					} else {
-						recDt["hour"].AsInt = dt3.Hour + 1;
+						recDt["hour"].AsInt = (dt3.Hour + 1) % 24;
 						recDt["min"].AsInt = 0;
 					}
 					recDt["sec"].AsInt = 59;

@@ -69,6 +69,7 @@ namespace RalbeVex.Private
 	{
 		VertexHelper vh = new VertexHelper(mesh);
 		vh.Clear();
+		uiVertexs.Clear();
 
 
 		AddADBannerBG ();

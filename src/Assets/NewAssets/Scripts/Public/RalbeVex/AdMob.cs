@@ -246,6 +246,10 @@ public class AY_AdMob {
 		private static void HandleBannerFailedToLoad(object sender, AdFailedToLoadEventArgs args)
 		{
 			AY_Debug.Log("AY_AdMob HandleFailedToReceiveAd event received with message: "+ args.Message);
+			adBannerLoading = false;
+			bannerViewShow = false;
+			bannerView.Destroy();
+			bannerView = null;
 		}
 		
 		private static void HandleBannerOpened(object sender, EventArgs args)

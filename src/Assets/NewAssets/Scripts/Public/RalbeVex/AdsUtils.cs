@@ -49,7 +49,7 @@ namespace RalbeVex.Private
 										if(adsData[i]["priority"] != null){
 										   sprint += adsData[i]["priority"].AsInt;
 										}
-										if(sprint >= rd){
+										if(sprint > rd){
 											retAdData = adsData[i];
 											break;
 										}
@@ -80,7 +80,7 @@ namespace RalbeVex.Private
 			return false;
 		}
 
-		public static bool AdTagShouldShow(string adType,string adTag){
+		public static bool AdTagShouldShow(string adType,string adTag,bool isQuery = false){
 			bool ret = false;
 			if (!(new List<string> ()
 			      {
@@ -140,7 +140,9 @@ namespace RalbeVex.Private
 				return false;
 			}
 			int callTimes = RalbeVex.Public.AY_Data.GetInt ("sys",paramName + "_times", 1);
-			AY_Data.SetInt ("sys",paramName + "_times", callTimes + 1,true);
+			if (!isQuery) {
+				AY_Data.SetInt ("sys",paramName + "_times", callTimes + 1,true);
+			}
 
 			int showTimesUntil = RalbeVex.Public.AY_Data.GetInt ("appparams",adType.ToString()+"_"+adTag.ToString()+"_until", 0);
 			AY_Debug.Log("AY_AdsUtils calltimes < showtimes_until "+callTimes+" "+showTimesUntil+" "+(callTimes < showTimesUntil));
@@ -203,7 +205,7 @@ namespace RalbeVex.Private
 			if (AY_AdsUtils.IsADBannerShow ()) {
 				return true;
 			}
-			return AdTagShouldShow("ab",adTag);
+			return AdTagShouldShow("ab",adTag,true);
 		}
 
 		public static float GetADBannerHeight(){

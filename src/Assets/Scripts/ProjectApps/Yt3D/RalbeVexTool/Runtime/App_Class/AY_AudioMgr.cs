@@ -73,7 +73,7 @@ namespace RalbeVex.Public
 						musicSource.mute = value;
 					}
 
-					if(value){
+					if(!value){
 						AY_GTA.TrackeventSetMusicOn();
 					}else{
 						AY_GTA.TrackeventSetMusicOff();
@@ -95,7 +95,7 @@ namespace RalbeVex.Public
 						soundSource.mute = value;
 					}
 
-					if(value){
+					if(!value){
 						AY_GTA.TrackeventSetSoundOn();
 					}else{
 						AY_GTA.TrackeventSetSoundOff();

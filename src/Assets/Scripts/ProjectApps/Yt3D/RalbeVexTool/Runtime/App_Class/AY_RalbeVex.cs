@@ -250,7 +250,7 @@ namespace RalbeVex.Public
 			string curDateTime = DateTime.UtcNow.ToString("yyyyMMdd");
 			
 			if(string.IsNullOrEmpty(lastDatetime)) {
-				lastDatetime = curDateTime;
+				AY_Data.SetString("sys", "last_open_date", curDateTime, true);
 			}
 
 			if (lastDatetime != curDateTime) {
