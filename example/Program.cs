@@ -82,6 +82,7 @@ public static class Program
 			break;
 		case "drag":   // a finger drags the named ScrollRect's content by DX DY over 10 frames, then lifts it
 			string[] drag = arg.Split(' ');
+			if (drag.Length < 3) { Console.WriteLine("drag NAME DX DY"); return; }
 			GameObject dragged = EventSystem.Find(drag[0]);
 			ScrollRect scroll = dragged ? dragged.GetComponent<ScrollRect>() : null;
 			if (scroll == null) { Console.WriteLine("no scroll named " + drag[0]); return; }

@@ -1,7 +1,9 @@
 using System.Reflection;
+using RalbeVex.Public;
 using SYVORIX.UIFrame;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 // The UI framework through AY_ViewManager, with the project's prefabs (RedeemScreen is the screen under the dialogs).
@@ -9,7 +11,7 @@ public class ViewTests
 {
 	// as the start-up scene has it: the SDK started (GameApp.Awake), the manager on the UI root, its view root
 	// under it, its serialized strings empty
-	static AY_ViewManager Scene()
+	static AY_ViewManager Scene(string firstScreen = "RedeemScreen")
 	{
 		GameRun.Install();
 		var ui = new GameObject("UI");
@@ -19,7 +21,7 @@ public class ViewTests
 		root.transform.SetParent(ui.transform);
 		var mgr = ui.AddComponent<AY_ViewManager>();
 		typeof(AY_ViewManager).GetField("viewRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mgr, root);
-		mgr.defaultViewName = "RedeemScreen";
+		mgr.defaultViewName = firstScreen;
 		mgr.explicitCacheScreens = mgr.explicitCacheDialogs = "";
 		mgr.Init();
 		Engine.Step();
@@ -50,6 +52,20 @@ public class ViewTests
 		Assert.Equal(0, mgr.GetDialogCount());
 		Assert.Empty(Object.FindObjectsOfType<Overlay>());
 		Assert.True(Click("btn_ExcuteRedeem"));
+	}
+
+	[Fact]
+	public void Effects_FirstScreenSlidesInWithNoneBefore_DialogByEffectTypeGetsItsArgs()
+	{
+		var mgr = Scene("");
+		mgr.GotoScreen("RedeemScreen", AY_EffectType.SlideToLeft);
+		Engine.Run(1);
+		Assert.Equal("RedeemScreen", mgr.GetCurrentScreenName());
+		Assert.Empty(Engine.Errors);
+
+		mgr.PopupDialog("UnlockLetterDialog", AY_EffectType.FadeIn, "5");
+		Engine.Run(1);
+		Assert.Equal("The 5-letter pack is unlocked!", mgr.GetDialog("UnlockLetterDialog").GetComponentInChildren<Text>().text);
 	}
 
 	[Fact]
@@ -134,5 +150,30 @@ public class ViewTests
 		Engine.Run(mgr.DialogOpenDur / 2 + 0.1f);
 		Assert.Equal(1f, group.alpha);
 		Assert.True(Click("btn_CloseDialog"));      // the manager takes touch again
+
+		// with no CanvasGroup each graphic fades back to its own alpha
+		var bar = new GameObject("bar");
+		Image[] images = { new GameObject("a", typeof(Image)).GetComponent<Image>(), new GameObject("b", typeof(Image)).GetComponent<Image>() };
+		images[1].color = new Color(1, 1, 1, 0.5f);
+		foreach (Image image in images) image.transform.SetParent(bar.transform);
+		AY_Tween.UGUIFadeFrom(bar, AY_Tween.Hash("alpha", 0f, "time", 0.2f));
+		Engine.Run(0.3f);
+		Assert.Equal(new[] { 1f, 0.5f }, System.Array.ConvertAll(images, i => i.color.a));
+	}
+
+	// the stars of a won level go back to the pool when their time is up, though one of them is gone
+	[Fact]
+	public void StarEffect_StarsReturnToThePool_EvenWithOneGone()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
+		Engine.Reset();
+		GameRun.ReadData();
+		Program.Start();
+		StarEffectHud hud = StarEffectHud.Instance;
+		hud.DoEffect(Vector3.zero);
+		Object.Destroy(hud.EffectRect.GetComponentsInChildren<U_StarEffectPrefab>()[0].gameObject);
+		Engine.Run(3);
+		Assert.Empty(hud.EffectRect.GetComponentsInChildren<U_StarEffectPrefab>());
+		Assert.Equal(hud.count - 1, hud.Pool.GetComponentsInChildren<U_StarEffectPrefab>(true).Length);
 	}
 }

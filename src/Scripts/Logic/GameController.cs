@@ -938,7 +938,7 @@ public class GameController : MonoBehaviour
     {
         wordHintedInfo = new int[CurrentLevelInfo.words.Length];
 
-        for (; hintedCount > 0; hintedCount--)
+        for (; hintedCount > 0 && GetNextHintWordIndex() >= 0; hintedCount--)
         {
             UseHint(false, false, false);
         }
@@ -1037,7 +1037,7 @@ public class GameController : MonoBehaviour
 
     public void UseHint(bool ifDealHPToHinted = true, bool ifDoSave = true, bool ifDoConsume = true)
     {
-        if(UnShowedHPs.Count <= 0) return;
+        if(UnShowedHPs.Count <= 0 && ifDealHPToHinted) return;   // a rebuild of the record comes before the pool
 
         var wordHintIndex = GetNextHintWordIndex();
 

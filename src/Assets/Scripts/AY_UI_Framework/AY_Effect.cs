@@ -39,32 +39,40 @@ namespace SYVORIX.UIFrame
 
         /// <summary>
         /// 两个界面的切换: slides push from out and to in; FadeIn fades to in over from, FadeOut fades from out
+        /// (from is null when there is no view before to)
         /// </summary>
         public static void Transition(GameObject from, GameObject to, Hashtable args, Action<object> done)
         {
             AY_EffectType effect = GetEffect(args);
-            Vector3 fromPos = from.transform.localPosition;
+            Vector3 fromPos = from ? from.transform.localPosition : Vector3.zero;
             // from ends where it started (it may be cached and shown again)
             Action<object> end = param =>
             {
-                from.transform.localPosition = fromPos;
+                if (from)
+                {
+                    from.transform.localPosition = fromPos;
+                }
                 done(param);
             };
 
             if (effect == AY_EffectType.SlideToLeft || effect == AY_EffectType.SlideToRight)
             {
                 int side = effect == AY_EffectType.SlideToLeft ? 1 : -1;
-                Hashtable outArgs = TweenArgs(args, null);
-                outArgs["x"] = fromPos.x - side * Width(from);
-                outArgs["islocal"] = true;
-                AY_Tween.MoveTo(from, outArgs);
+                if (from)
+                {
+                    // its own end puts it back too, should its last step come after to's end
+                    Hashtable outArgs = TweenArgs(args, p => from.transform.localPosition = fromPos);
+                    outArgs["x"] = fromPos.x - side * Width(from);
+                    outArgs["islocal"] = true;
+                    AY_Tween.MoveTo(from, outArgs);
+                }
                 SlideIn(to, side, TweenArgs(args, end));
             }
             else if (effect == AY_EffectType.FadeIn)
             {
                 Animate(to, args, end);
             }
-            else if (effect == AY_EffectType.FadeOut)
+            else if (effect == AY_EffectType.FadeOut && from)
             {
                 Animate(from, args, end);
             }

@@ -53,13 +53,13 @@ namespace RalbeVex.Public
         }
 
         /// <summary>
-        /// 从alpha淡回当前值
+        /// 从alpha淡回当前值 (each graphic back to its own)
         /// </summary>
         public static void UGUIFadeFrom(GameObject target, Hashtable args)
         {
             AY_Tween tween = Launch(target, Kind.Fade, args);
             float[] current = tween.GetAlphas();
-            tween.toAlpha = current.Length > 0 ? current[0] : 1f;
+            tween.toAlphas = current;
             float from = ToFloat(args["alpha"]);
             tween.fromAlphas = new float[current.Length];
             for (int i = 0; i < current.Length; i++)
@@ -90,6 +90,7 @@ namespace RalbeVex.Public
 
         private float[] fromAlphas;
         private float toAlpha;
+        private float[] toAlphas;   // UGUIFadeFrom: one per graphic, else toAlpha for all
 
         private static AY_Tween Launch(GameObject target, Kind kind, Hashtable args)
         {
@@ -159,7 +160,8 @@ namespace RalbeVex.Public
                 float[] values = new float[fromAlphas.Length];
                 for (int i = 0; i < values.Length; i++)
                 {
-                    values[i] = fromAlphas[i] + (toAlpha - fromAlphas[i]) * p;
+                    float to = toAlphas != null ? toAlphas[i] : toAlpha;
+                    values[i] = fromAlphas[i] + (to - fromAlphas[i]) * p;
                 }
                 SetAlphas(values);
             }

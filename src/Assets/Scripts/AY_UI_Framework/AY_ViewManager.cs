@@ -197,7 +197,10 @@ namespace SYVORIX.UIFrame
         {
             _nextScreenView.OnLoadUpdated -= OnNextScreenViewLoadUpdated;
             SetDisable();
-            _currentScreenView.OnExitBegin();
+            if (_currentScreenView)
+            {
+                _currentScreenView.OnExitBegin();
+            }
             _nextScreenView.alpha = 1;
             _nextScreenView.OnEnterBegin();
             if (_nextScreenView.GetAdBannerMode() == ADBannerMode.hide)
@@ -205,7 +208,7 @@ namespace SYVORIX.UIFrame
                 AY_RalbeVex.HideADBanner();
             }
 
-            AY_Effect.Transition(_currentScreenView.gameObject,
+            AY_Effect.Transition(_currentScreenView ? _currentScreenView.gameObject : null,
                                  _nextScreenView.gameObject,
                                  nextScreenViewEffectArgs,
                                  OnScreenEffectComplete);
@@ -369,7 +372,7 @@ namespace SYVORIX.UIFrame
         /// <param name="viewName">对话框名称</param>
         public void PopupDialog(string viewName, AY_EffectType effectType = AY_EffectType.None, object args = null)
         {
-            PopupDialog(viewName, AY_Tween.Hash("effect", effectType), null);
+            PopupDialog(viewName, AY_Tween.Hash("effect", effectType), args);
         }
 
         private void OnDlgOpenComplete(object args)
@@ -672,7 +675,7 @@ namespace SYVORIX.UIFrame
                 hudView.OnEnterBegin();
                 hudView.alpha = 1;
                 // animate
-                AY_Effect.Animate(hudView.gameObject, effectArgs, OnHudOpenComplete);
+                AY_Effect.Animate(hudView.gameObject, effectArgs, param => OnHudOpenComplete(hudView));
             }
             else
             {
@@ -684,7 +687,7 @@ namespace SYVORIX.UIFrame
 
         private void OnHudOpenComplete(object args)
         {
-            hudViewList[hudViewList.Count - 1].OnEnterEnd();
+            (args as AY_HudView).OnEnterEnd();
         }
 
         public string GetCurrentHudName()

@@ -79,8 +79,8 @@ public class StarEffectHud : AY_HudView
                     {
                         stars[0].StopMove();
                         stars[0].transform.SetParent(Pool);
-                        stars.RemoveAt(0);
                     }
+                    stars.RemoveAt(0);
                 }
             }
             else

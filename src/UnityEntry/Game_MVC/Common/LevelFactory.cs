@@ -65,6 +65,9 @@ public class LevelFactory:MonoBehaviour
 			}
 			rootList.Remove (CurPos);
 		}
+		if (rootList.Count == 0) {		// no root led to a placement: the word is not written
+			return;
+		}
 		bool ReverseWord = GetRandomInt (2) == 0;
 		
 		for (int i = 0; i < word.Length; i++) {

@@ -9,6 +9,7 @@ public class PlayGroundScreen : AY_ScreenView
     
     GameController gameController;
     public GameObject StackMentionBar;
+    IEnumerator autoCloseStackMentionBar;
     
     
 
@@ -170,7 +171,9 @@ public class PlayGroundScreen : AY_ScreenView
         AY_Tween.UGUIFadeFrom(StackMentionBar, AY_Tween.Hash( "alpha", 0, "time", 0.5f, "easetype", AY_Tween.EaseType.linear));
             
         
-        StartCoroutine(AutoCloseStackMentionBar());
+        if (autoCloseStackMentionBar != null) StopCoroutine(autoCloseStackMentionBar);   // shown again: the bar's full time starts anew
+        autoCloseStackMentionBar = AutoCloseStackMentionBar();
+        StartCoroutine(autoCloseStackMentionBar);
     }
 
     IEnumerator AutoCloseStackMentionBar()

@@ -305,7 +305,7 @@ namespace RalbeVex.Public
                         string filePath = string.Format(PATH_FORMAT, category);
                         DataClass dataCls = new DataClass(category, 1, filePath);
                         allDatas.Add(dataCls.category, dataCls);
-                        dataCls.jsonNode = value;
+                        dataCls.jsonNode = tempValue;
                         if (saveNow)
                         {
                             AY_File.WriteToFile(allDatas[category].filePath, allDatas[category].jsonNode.ToString());
@@ -335,7 +335,7 @@ namespace RalbeVex.Public
                     if (allDatas.ContainsKey(category))
                     {
                         allDatas[category].jsonNode[key] = tempValue;
-                        if (saveNow)
+                        if (saveNow && allDatas[category].dataType == 1)
                         {
                             AY_File.WriteToFile(allDatas[category].filePath, allDatas[category].jsonNode.ToString());
                         }
@@ -345,7 +345,7 @@ namespace RalbeVex.Public
                         string filePath = string.Format(PATH_FORMAT, category);
                         DataClass dataCls = new DataClass(category, 1, filePath);
                         allDatas.Add(dataCls.category, dataCls);
-                        dataCls.jsonNode[key] = value;
+                        dataCls.jsonNode[key] = tempValue;
                         if (saveNow)
                         {
                             AY_File.WriteToFile(allDatas[category].filePath, allDatas[category].jsonNode.ToString());
@@ -370,7 +370,7 @@ namespace RalbeVex.Public
                     if (allDatas.ContainsKey(category))
                     {
                         allDatas[category].jsonNode.Remove(key);
-                        if (saveNow)
+                        if (saveNow && allDatas[category].dataType == 1)
                         {
                             AY_File.WriteToFile(allDatas[category].filePath, allDatas[category].jsonNode.ToString());
                         }

@@ -82,7 +82,8 @@ namespace RalbeVex.Public
                 return;
             }
             AY_Event evtObj = conformDataToEvent(eventType, data);
-            List<AY_EventListener> elList = listenerDict[eventType];
+            // a copy: a handler may add or remove listeners of this event while it is sent
+            List<AY_EventListener> elList = new List<AY_EventListener>(listenerDict[eventType]);
             for (int i = 0; i < elList.Count; i++)
             {
                 AY_EventListener evtLis = elList[i];

@@ -21,7 +21,7 @@ namespace RalbeVex.Public
 		{	
             if (instance != null)
 			{
-				Destroy(this);
+				Destroy(gameObject);
 			}
 			else
 			{
