@@ -65,6 +65,15 @@ public static class GameRun
 		if (!AY_IAPMgr.isInitialized) AY_RalbeVex.Init();
 	}
 
+	// the game started in this process with the example's start code, on a new install
+	public static void StartInProcess()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewDataDir());
+		UnityEngine.Engine.Reset();
+		ReadData();
+		Program.Start();
+	}
+
 	// AY_Data reads its files again, as on a new start
 	public static void ReadData()
 	{

@@ -61,10 +61,7 @@ public class SdkTests
 	[Fact]
 	public void Shop_OnHome_UnpaidOrBadSignatureFails_PaidShowsTheNewCountAtOnce()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
-		Engine.Reset();
-		GameRun.ReadData();
-		Program.Start();
+		GameRun.StartInProcess();
 		Program.Command("tap btn_Shop");
 		Program.Command("wait 1");
 		int hints = HintMgr.hintCount;

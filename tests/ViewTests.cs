@@ -165,10 +165,7 @@ public class ViewTests
 	[Fact]
 	public void StarEffect_StarsReturnToThePool_EvenWithOneGone()
 	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
-		Engine.Reset();
-		GameRun.ReadData();
-		Program.Start();
+		GameRun.StartInProcess();
 		StarEffectHud hud = StarEffectHud.Instance;
 		hud.DoEffect(Vector3.zero);
 		Object.Destroy(hud.EffectRect.GetComponentsInChildren<U_StarEffectPrefab>()[0].gameObject);
