@@ -26,20 +26,20 @@ namespace RalbeVex.Private
 					string currentAppId = ids [0];
 					string currentAppSecret = ids [1];
 					
-					int targerType = AY_Utils.GetTargetType ();
-					switch (targerType) {
-						case 1:
+					int targetType = AY_Utils.GetTargetType ();
+					switch ((TargetType)targetType) {
+						case TargetType.AppStore:
 							CBInstance.SetIOSAppId (currentAppId);
 							CBInstance.SetIOSAppSecret (currentAppSecret);
 							break;
 			
-						case 2:
+						case TargetType.GooglePlay:
 							CBInstance.SetAndroidAppId (currentAppId);
 							CBInstance.SetAndroidAppSecret (currentAppSecret);
 							CBInstance.SetAndroidPlatformIndex (0);
 							break;
 			
-						case 3:
+						case TargetType.Amazon:
 							CBInstance.SetAmazonAppId (currentAppId);
 							CBInstance.SetAmazonAppSecret (currentAppSecret);
 							CBInstance.SetAndroidPlatformIndex (1);

@@ -28,8 +28,7 @@ public abstract class FBUtilsHelper
     static bool LoadServer ()
     {
         AY_Api.SetLargeFBData (AY_Facebook.me.fbId, new Dictionary<string, int> { { "Level", GameMethod.GetTotalScoreRecord () } });
-        bool ifLoadServer = true;
-        return ifLoadServer;
+        return true;
     }
 
     // ============ Logout ============

@@ -486,10 +486,9 @@ namespace RalbeVex.Private
 					intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), message);
 				}
 
-				string[] packages = packageNames;
-				if (packages != null) {
-					for (int i = 0; i < packages.Length; i ++) {
-						intentObject.Call<AndroidJavaObject> ("setPackage", packages [i]);
+				if (packageNames != null) {
+					for (int i = 0; i < packageNames.Length; i ++) {
+						intentObject.Call<AndroidJavaObject> ("setPackage", packageNames [i]);
 					}
 				}
 				

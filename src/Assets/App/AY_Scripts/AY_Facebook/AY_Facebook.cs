@@ -65,8 +65,7 @@ namespace RalbeVex.Public
 		//check connected
 		public static bool IsConnected ()
 		{
-			bool isConnect = FB.IsLoggedIn;
-			return isConnect;
+			return FB.IsLoggedIn;
 		}
 
 		public static bool IsConnectedAndUpdate ()
@@ -669,7 +668,7 @@ namespace RalbeVex.Public
 							"id,"+
 							"picture.width(100).height(100))";
 			AY_Debug.Log ("UpdateMeAndFriends:E");
-			FacebookDelegate<IGraphResult> savepointCallback = delegate(IGraphResult iGraphResult) {
+			FacebookDelegate<IGraphResult> meAndFriendsCallback = delegate(IGraphResult iGraphResult) {
 				AY_Debug.Log ("UpdateMeAndFriends: " + iGraphResult.RawResult);
 				int finalRet = AY_ERROR.FAIL;
 				if (string.IsNullOrEmpty (iGraphResult.Error)) {
@@ -693,7 +692,7 @@ namespace RalbeVex.Public
 					callback (finalRet);
 				}		
 			};
-			FB.API (query, HttpMethod.GET, savepointCallback);
+			FB.API (query, HttpMethod.GET, meAndFriendsCallback);
 		}
 
 		static void CallUpdateMeAndFriends (IGraphResult iGraphResult)
@@ -727,9 +726,8 @@ namespace RalbeVex.Public
 			}
 			//get friend
 			if (graph.TryGetValue ("friends", out obj)) {
-				List<object> objlist = new List<object>();
-				objlist = (List<object>)((Dictionary<string, object>)obj)["data"];
-				foreach (object item in objlist) {
+				List<object> friendList = (List<object>)((Dictionary<string, object>)obj)["data"];
+				foreach (object item in friendList) {
 					// you can iterate over the list and use TryGetValue and cast calls
 					FBFriend friendTmp = new FBFriend ();
 					Dictionary<string, object> tempdictionary = item as Dictionary<string, object>;
@@ -757,9 +755,8 @@ namespace RalbeVex.Public
 			}
 			//get invitable friends
 			if (graph.TryGetValue ("invitable_friends", out obj)) {
-				List<object> objlist = new List<object>();
-				objlist = (List<object>)((Dictionary<string, object>)obj)["data"];
-				foreach (object item in objlist) {
+				List<object> friendList = (List<object>)((Dictionary<string, object>)obj)["data"];
+				foreach (object item in friendList) {
 					// you can iterate over the list and use TryGetValue and cast calls
 					FBFriend friendTmp = new FBFriend ();
 					Dictionary<string, object> tempdictionary = item as Dictionary<string, object>;

@@ -8,8 +8,7 @@ public class TwitterTest : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		RalbeVex.Public.AY_RalbeVex.Init ();
-		var gta = JSONNode.Parse("{}");
-		RalbeVex.Public.AY_GTA.Init(gta);
+		RalbeVex.Public.AY_GTA.Init(JSONNode.Parse("{}"));
 	}
 	
 	void OnGUI () {

@@ -21,8 +21,8 @@ namespace RalbeVex.Private
 
 		public static void Init()
 		{
-			string text = AY_File.ReadFromFile(logListPath);
-			unsent = JSON.Parse(string.IsNullOrEmpty(text) ? "{}" : text);
+			string savedLog = AY_File.ReadFromFile(logListPath);
+			unsent = JSON.Parse(string.IsNullOrEmpty(savedLog) ? "{}" : savedLog);
 			foreach (string key in new List<string>(unsent.Keys))
 			{
 				int n;

@@ -14,7 +14,7 @@ namespace RalbeVex.Public
 		private const string SOURCE_ITEM = "source_item";
 		private const string DEST_ITEM = "dest_item";
 		private const string SOURCE_COUNT = "source_count";
-		private const string DEST_COUONT = "dest_count";
+		private const string DEST_COUNT = "dest_count";
 
 		private static JSONNode jsonNodeItem;
 		private static Dictionary<string, Goods> goodsDic;
@@ -39,7 +39,7 @@ namespace RalbeVex.Public
 					good.sourceCount = tmp;
 				}
 
-				if (int.TryParse(jsonNodeItem[goodsId][DEST_COUONT].Value, out tmp))
+				if (int.TryParse(jsonNodeItem[goodsId][DEST_COUNT].Value, out tmp))
 				{
 					good.destCount = tmp;	
 				}

@@ -7,7 +7,7 @@ namespace RalbeVex.Public
 {
 	public class AY_Puzzle
 	{
-		private const string severUrl = "https://service.example/p/";
+		private const string serverUrl = "https://service.example/p/";
 
 		public static void CreatePuzzle(string puzzleJson, Action<string> callback)
 		{
@@ -32,7 +32,7 @@ namespace RalbeVex.Public
 
 			WWWForm wwwForm = new WWWForm();
 			wwwForm.AddField("createpuzzle", jsonNode.ToString());
-			AY_Helper.NetworkHelper(severUrl, connectTimeout, wwwForm, (www)=>{
+			AY_Helper.NetworkHelper(serverUrl, connectTimeout, wwwForm, (www)=>{
 				
 				int ret = 1;
 
@@ -90,7 +90,7 @@ namespace RalbeVex.Public
 
 			WWWForm wwwForm = new WWWForm();
 			wwwForm.AddField("fetchpuzzle", jsonNode.ToString());
-			AY_Helper.NetworkHelper(severUrl, connectTimeout, wwwForm, (www)=>{
+			AY_Helper.NetworkHelper(serverUrl, connectTimeout, wwwForm, (www)=>{
 
 				int ret = 1;
 				string puzzleInfo = string.Empty;
@@ -155,7 +155,7 @@ namespace RalbeVex.Public
 
 			WWWForm wwwForm = new WWWForm();
 			wwwForm.AddField("passpuzzle", jsonNode.ToString());
-			AY_Helper.NetworkHelper(severUrl, wwwForm, (www)=>{
+			AY_Helper.NetworkHelper(serverUrl, wwwForm, (www)=>{
 				
 				bool bRet = false;
 				if (string.IsNullOrEmpty(www.error))

@@ -109,7 +109,7 @@ namespace RalbeVex.Public
 		private static bool DealRedeemAction(JSONNode actionJson)
 		{
 			bool result = false;
-			if (actionJson != null && actionJson["action"] != null && actionJson["action"]!= null)
+			if (actionJson != null && actionJson["action"] != null)
 			{
 				string action = actionJson["action"].Value;
 				if(action == "get_item")

@@ -11,7 +11,7 @@ namespace RalbeVex.Public {
 		private static JSONNode paramsJson; // 存储gta参数 & 游戏参数
 		private static JSONNode paramsTrans; // 存储gta参数对应的翻译名
 		
-		private static JSONNode gtaIAPFrom;
+		private static JSONNode eventFromJson;
 
 		private static JSONNode runtimeParams; // 运行期间的参数，例如：curr_scene
 		private static JSONNode useItems; // clear at level_begin
@@ -65,21 +65,20 @@ namespace RalbeVex.Public {
 		}
 		
 		public static void TrackeventSetEventFrom(string eventFromName, string viewName) {
-			string viewName_ = viewName;
 			string event_from = "";
 
-			if (gtaIAPFrom == null) {
-				gtaIAPFrom = JSON.Parse("{}");
+			if (eventFromJson == null) {
+				eventFromJson = JSON.Parse("{}");
 			}
 			
 			event_from = String.Format (
 				"{0}.{1}",
-				viewName_,
+				viewName,
 				eventFromName
 			);
 			
-			gtaIAPFrom["prev_event_from"] = gtaIAPFrom["curr_event_from"];
-			gtaIAPFrom["curr_event_from"] = event_from;
+			eventFromJson["prev_event_from"] = eventFromJson["curr_event_from"];
+			eventFromJson["curr_event_from"] = event_from;
 			
 		}
 		
@@ -101,16 +100,16 @@ namespace RalbeVex.Public {
 		
 		public static string TrackeventGetEventFrom() {
 			string event_from = "";
-			if (gtaIAPFrom == null) {
-				gtaIAPFrom = JSON.Parse("{}");
+			if (eventFromJson == null) {
+				eventFromJson = JSON.Parse("{}");
 			}
 
-			if (gtaIAPFrom["curr_event_from"] != null) {
-				event_from += gtaIAPFrom["curr_event_from"].Value;
+			if (eventFromJson["curr_event_from"] != null) {
+				event_from += eventFromJson["curr_event_from"].Value;
 			}
 
-			if (gtaIAPFrom["prev_event_from"] != null) {
-				event_from += "@" + gtaIAPFrom["prev_event_from"].Value;
+			if (eventFromJson["prev_event_from"] != null) {
+				event_from += "@" + eventFromJson["prev_event_from"].Value;
 			}
 			return event_from;
 		}
@@ -409,7 +408,7 @@ namespace RalbeVex.Public {
 			eventJson["v2"].AsInt = coinNum;
 			eventJson["v3"] = coinGetMethod;
 			eventJson["v4"] = TrackeventGetEventFrom();
-			eventJson["v5"] = (coinIapPrice == null ? "" : coinIapPrice);;
+			eventJson["v5"] = (coinIapPrice == null ? "" : coinIapPrice);
 				
 			TrackEvent(eventJson);
 		}
@@ -461,14 +460,14 @@ namespace RalbeVex.Public {
 		public static void TrackeventAdView(string adType, string adProvider) {
 			JSONNode eventJson = JSON.Parse("{}");
 
-			String w1 = TrackeventGetAdData("ad_type", adType);
-			String w2 = TrackeventGetAdData("ad_provider", adProvider);
+			String adTypeCode = TrackeventGetAdData("ad_type", adType);
+			String adProviderCode = TrackeventGetAdData("ad_provider", adProvider);
 			
-			if (w1 != null) {
-				if (w2 != null) {
-					eventJson["event_name"] 	= String.Format("ad_view_{0}_{1}", w1, w2);
+			if (adTypeCode != null) {
+				if (adProviderCode != null) {
+					eventJson["event_name"] 	= String.Format("ad_view_{0}_{1}", adTypeCode, adProviderCode);
 				} else {
-					eventJson["event_name"] 	= String.Format("ad_view_{0}", w1);
+					eventJson["event_name"] 	= String.Format("ad_view_{0}", adTypeCode);
 				}
 			} else {
 				eventJson["event_name"] 	= "ad_view";
@@ -482,14 +481,14 @@ namespace RalbeVex.Public {
 		public static void TrackeventAdClick(string adType, string adProvider){
 			JSONNode eventJson = JSON.Parse("{}");
 
-			String w1 = TrackeventGetAdData("ad_type", adType);
-			String w2 = TrackeventGetAdData("ad_provider", adProvider);
+			String adTypeCode = TrackeventGetAdData("ad_type", adType);
+			String adProviderCode = TrackeventGetAdData("ad_provider", adProvider);
 			
-			if (w1 != null) {
-				if (w2 != null) {
-					eventJson["event_name"] 	= String.Format("ad_click_{0}_{1}", w1, w2);
+			if (adTypeCode != null) {
+				if (adProviderCode != null) {
+					eventJson["event_name"] 	= String.Format("ad_click_{0}_{1}", adTypeCode, adProviderCode);
 				} else {
-					eventJson["event_name"] 	= String.Format("ad_click_{0}", w1);
+					eventJson["event_name"] 	= String.Format("ad_click_{0}", adTypeCode);
 				}
 			} else {
 				eventJson["event_name"] 	= "ad_click";
@@ -500,8 +499,8 @@ namespace RalbeVex.Public {
 			TrackEvent(eventJson);	
 		}
 		
-		public static string TrackeventGetAdData(string adKey, string adType){
-			if (adKey == null || adType == null) {
+		public static string TrackeventGetAdData(string adKey, string adName){
+			if (adKey == null || adName == null) {
 				return null;
 			}
 			
@@ -511,14 +510,14 @@ namespace RalbeVex.Public {
 
 			JSONNode node = paramsJson["ad"][adKey];
 			
-			String adType_ = adType.ToLower();
+			String adNameLower = adName.ToLower();
 			
 			IEnumerator i = node.Keys.GetEnumerator();
 			while (i.MoveNext()) {
 				String key = (String)i.Current;
 				String keyLower = key.ToLower();
 
-				if (adType_.Contains(keyLower)) {
+				if (adNameLower.Contains(keyLower)) {
 					return node[key].Value;
 				}
 			}
@@ -862,17 +861,17 @@ namespace RalbeVex.Public {
 				return "";
 			}
 			
-			string outX = "";
+			string result = "";
 			IEnumerator i = useItems.Keys.GetEnumerator();
 			while (i.MoveNext()) {
 				string key = (string) i.Current;
-				if (outX != "") {
-					outX += ","; 
+				if (result != "") {
+					result += ","; 
 				}
-				outX +=  key + "." + useItems[key].Value;
+				result +=  key + "." + useItems[key].Value;
 			}
 			
-			return outX;
+			return result;
 		}
 
 		public static string GetItems() {
@@ -880,17 +879,17 @@ namespace RalbeVex.Public {
 				return "";
 			}
 			
-			string outX = "";
+			string result = "";
 			IEnumerator i = paramsJson["items"].Keys.GetEnumerator();
 			while (i.MoveNext()) {
 				string key = (string) i.Current;
-				if (outX != "") {
-					outX += ","; 
+				if (result != "") {
+					result += ","; 
 				}
-				outX +=  key + "." + paramsJson["items"][key].Value;
+				result +=  key + "." + paramsJson["items"][key].Value;
 			}
 			
-			return outX;
+			return result;
 		}
 		
 		public static int GetCoins() {
@@ -934,8 +933,7 @@ namespace RalbeVex.Public {
 			paramsInfo["in"]			= TrackeventGetEventFrom();
 
 			byte[] bytes = Encoding.UTF8.GetBytes(paramsInfo.ToString());
-			string s = Convert.ToBase64String(bytes);
-			return s;
+			return Convert.ToBase64String(bytes);
 		}
 
 		/// Serialize infos to base64 string
@@ -979,8 +977,7 @@ namespace RalbeVex.Public {
 			paramsInfo["cn"].AsInt		= GetCoins();
 
 			byte[] bytes = Encoding.UTF8.GetBytes(paramsInfo.ToString());
-			string s = Convert.ToBase64String(bytes);
-			return s;
+			return Convert.ToBase64String(bytes);
 		}
 		
 // ===================== utilities functions ===================== 
@@ -1282,21 +1279,19 @@ namespace RalbeVex.Public {
 			if (string.IsNullOrEmpty(jsonContent)) {
 				jsonContent = "{}";
 			}
-			JSONNode jsonNode = JSON.Parse(jsonContent);
-			return jsonNode;
+			return JSON.Parse(jsonContent);
 		}
 		
 		static void WriteParamsInfo() {
 			AY_File.WriteToFile(paramsName, paramsJson.ToString (), false);
 		}
 		
-		static void SetTodayPlaySecond(int utcDtSec) {
-			paramsJson["curr_time_session_total"].AsInt = utcDtSec;
+		static void SetTodayPlaySecond(int seconds) {
+			paramsJson["curr_time_session_total"].AsInt = seconds;
 		}
 		
-		static void AddTodayPlaySecond(int utcDtSec) {
-			int utcIncSec = GetTodayPlaySeconds() + utcDtSec;
-			SetTodayPlaySecond(utcIncSec);
+		static void AddTodayPlaySecond(int seconds) {
+			SetTodayPlaySecond(GetTodayPlaySeconds() + seconds);
 		}
 
 		static void SetCurrPlaySeconds(int utcDtSec) {
@@ -1307,8 +1302,8 @@ namespace RalbeVex.Public {
 			DateTime oldDate = DateTime.Parse("1970-01-01");
 			DateTime newDate = DateTime.UtcNow;
 			
-			TimeSpan diffOfMilliseconds  = newDate - oldDate;
-			return (int) diffOfMilliseconds.TotalSeconds;
+			TimeSpan sinceEpoch  = newDate - oldDate;
+			return (int) sinceEpoch.TotalSeconds;
 		}
 		
 		static System.DateTime GetUtcDt() {
@@ -1482,7 +1477,7 @@ namespace RalbeVex.Public {
 		}
 
 		static void BindSysEvent() {
-			SetCurrPlaySeconds(GetUtcDtSec());;
+			SetCurrPlaySeconds(GetUtcDtSec());
 			if (GetAppInstallInfo() == "install") {
 				TrackeventInstall(0);// 0 new user, 1 update user
 			} else if (GetAppInstallInfo() == "update"){
@@ -1490,7 +1485,7 @@ namespace RalbeVex.Public {
 			}
 			TrackeventOpen(0); // 0 not resume, 1 resume
 
-			Action<bool> act = delegate(bool pauseStatus) {
+			Action<bool> onPause = delegate(bool pauseStatus) {
 				if (pauseStatus) {
 					TrackeventClose();
 					WriteParamsInfo();
@@ -1500,44 +1495,44 @@ namespace RalbeVex.Public {
 					TrackeventOpen(1); // 0 not resume, 1 resume
 				}
 			};
-			RalbeVex.Private.AY_Helper.AddOnSystem(act);
+			RalbeVex.Private.AY_Helper.AddOnSystem(onPause);
 			
-			Action act2 = delegate() {
+			Action onQuit = delegate() {
 				TrackeventClose();
 				WriteParamsInfo();
 				RalbeVex.Private.AY_GTA_Uploader.WriteGtaLogList();
 			};
-			RalbeVex.Private.AY_Helper.AddOnQuit(act2);
+			RalbeVex.Private.AY_Helper.AddOnQuit(onQuit);
 			
-			int checkIntevalSec = 10;
-			JSONNode recDt = JSON.Parse("{ hour : 23, min : 59, sec : 59 }");
+			int checkIntervalSec = 10;
+			JSONNode dayEndTime = JSON.Parse("{ hour : 23, min : 59, sec : 59 }");
 			bool converted = false;
-			Action actNotify6 = delegate () {
+			Action checkDayEnd = delegate () {
 				DateTime dt = GetUtcDt();
 				if (AY_Data.GetBool("sys", "tclose", false)) {
 					converted = true;
 					AY_Data.SetBool("sys", "tclose", false, true);
-					DateTime dt3 = GetUtcDt();
-					if (dt3.Minute < 59) {
-						recDt["hour"].AsInt = dt3.Hour;
-						recDt["min"].AsInt = dt3.Minute + 1;
+					DateTime testNow = GetUtcDt();
+					if (testNow.Minute < 59) {
+						dayEndTime["hour"].AsInt = testNow.Hour;
+						dayEndTime["min"].AsInt = testNow.Minute + 1;
 					} else {
-						recDt["hour"].AsInt = (dt3.Hour + 1) % 24;
-						recDt["min"].AsInt = 0;
+						dayEndTime["hour"].AsInt = (testNow.Hour + 1) % 24;
+						dayEndTime["min"].AsInt = 0;
 					}
-					recDt["sec"].AsInt = 59;
+					dayEndTime["sec"].AsInt = 59;
 				}
-				if (dt.Hour == recDt["hour"].AsInt && dt.Minute == recDt["min"].AsInt && Mathf.Abs(dt.Second - recDt["sec"].AsInt) <= checkIntevalSec) {
+				if (dt.Hour == dayEndTime["hour"].AsInt && dt.Minute == dayEndTime["min"].AsInt && Mathf.Abs(dt.Second - dayEndTime["sec"].AsInt) <= checkIntervalSec) {
 					TrackeventClose ();
 					SetCurrPlaySeconds(GetUtcDtSec());
 					SetTodayPlaySecond(0);
 					if (converted) {
 						converted = false;
-						recDt = JSON.Parse("{ hour : 23, min : 59, sec : 59 }");
+						dayEndTime = JSON.Parse("{ hour : 23, min : 59, sec : 59 }");
 					}
 				}
 			};
-			RalbeVex.Private.AY_Helper.PerformWithDelay(checkIntevalSec, actNotify6, -1);
+			RalbeVex.Private.AY_Helper.PerformWithDelay(checkIntervalSec, checkDayEnd, -1);
 		}
 	
 		

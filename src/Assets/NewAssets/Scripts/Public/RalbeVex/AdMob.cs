@@ -69,7 +69,7 @@ public class AY_AdMob {
 
 		static bool interstitialLoading = false;
 		static float lastInterstitialRequestTime ;
-		private static int intersitialRequestTimeout = 120;
+		private static int interstitialRequestTimeout = 120;
 		private static int interstitialLoadFailedTime = 0;
 		private static int interstitialLoadFailMaxTime = 5;
 
@@ -136,8 +136,7 @@ public class AY_AdMob {
 
 		static Canvas canvasRoot;
 		public static float  GetSmartAdBannerHeightPx(){
-			float height = 0;
-			height = AY_Android.GetSmartBannerHeightPixel ();
+			float height = AY_Android.GetSmartBannerHeightPixel ();
 			#if UNITY_ANDROID
 			if (height < 0) {
 				return 0;
@@ -146,8 +145,7 @@ public class AY_AdMob {
 			if (canvasRoot == null)
 						canvasRoot = UnityEngine.Object.FindObjectOfType (typeof(Canvas)) as Canvas;
 			if (canvasRoot != null) {
-				int realH = Screen.height;
-				height = height * canvasRoot.GetComponent<RectTransform> ().sizeDelta.y / realH;
+				height = height * canvasRoot.GetComponent<RectTransform> ().sizeDelta.y / Screen.height;
 			}
 			return height;
 		}
@@ -184,7 +182,7 @@ public class AY_AdMob {
 
 		private static void RequestInterstitial(){
 			if (interstitialLoading) {
-				if ((Time.time - lastInterstitialRequestTime < intersitialRequestTimeout)) {
+				if ((Time.time - lastInterstitialRequestTime < interstitialRequestTimeout)) {
 					AY_Debug.LogWarning("AY_AdMob RequestInterstitial load busying!");
 					return;
 				}

@@ -36,20 +36,20 @@ namespace RalbeVex.Private
 									return null;
 								}
 								JSONNode retAdData = adsData [0];
-								int sprint = 0;
+								int prioritySum = 0;
 								for(int i = 0; i < adsData.Count; i++){
 									if(adsData[i]["ad_method"] != null && supportAds.Contains(adsData[i]["ad_method"].Value) && adsData[i]["priority"] != null){
-										sprint += adsData[i]["priority"].AsInt;
+										prioritySum += adsData[i]["priority"].AsInt;
 									}
 								}
-								int rd = UnityEngine.Random.Range (0, sprint);
-								sprint = 0;
+								int randomPick = UnityEngine.Random.Range (0, prioritySum);
+								prioritySum = 0;
 								for(var i = 0; i < adsData.Count; i++){
 									if(adsData[i]["ad_method"] != null && supportAds.Contains(adsData[i]["ad_method"].Value)){
 										if(adsData[i]["priority"] != null){
-										   sprint += adsData[i]["priority"].AsInt;
+										   prioritySum += adsData[i]["priority"].AsInt;
 										}
-										if(sprint > rd){
+										if(prioritySum > randomPick){
 											retAdData = adsData[i];
 											break;
 										}
@@ -92,11 +92,11 @@ namespace RalbeVex.Private
 				return true;
 			}
 			int noFirstSeconds = -1;
-			int noFirstSeconds1 = AY_Data.GetInt ("sys","debug_no_first_seconds_"+adType,-1);
-			if(noFirstSeconds1 != -1){
-				noFirstSeconds = noFirstSeconds1;
+			int debugNoFirstSeconds = AY_Data.GetInt ("sys","debug_no_first_seconds_"+adType,-1);
+			if(debugNoFirstSeconds != -1){
+				noFirstSeconds = debugNoFirstSeconds;
 			}else{
-				noFirstSeconds = RalbeVex.Public.AY_Data.GetInt ("appparams",adType.ToString()+"_until",-1);
+				noFirstSeconds = RalbeVex.Public.AY_Data.GetInt ("appparams",adType+"_until",-1);
 			}
 			if(noFirstSeconds != -1){
 				int playseconds = AY_Utils.GetPlaySeconds();
@@ -107,20 +107,20 @@ namespace RalbeVex.Private
 			}
 
 			int interval = -1;
-			int interval1 = AY_Data.GetInt("sys","debug_interval_"+adType,-1);
-			if(interval1 != -1){
-				interval = interval1;
+			int debugInterval = AY_Data.GetInt("sys","debug_interval_"+adType,-1);
+			if(debugInterval != -1){
+				interval = debugInterval;
 			}else{
 
-				interval = RalbeVex.Public.AY_Data.GetInt ("appparams",adType.ToString()+"_interval",-1);
+				interval = RalbeVex.Public.AY_Data.GetInt ("appparams",adType+"_interval",-1);
 			}
 			if(interval != -1){
-				int iSeconds = AY_Data.GetInt("sys","last_ad_"+adType+"_time",-1);
+				int lastAdTime = AY_Data.GetInt("sys","last_ad_"+adType+"_time",-1);
 				
-				if(iSeconds != -1){
-					AY_Debug.Log("AY_AdsUtils "+adType+"_interval_second "+iSeconds+" "+AY_Utils.GetUtcDtSec()+" "+interval);
+				if(lastAdTime != -1){
+					AY_Debug.Log("AY_AdsUtils "+adType+"_interval_second "+lastAdTime+" "+AY_Utils.GetUtcDtSec()+" "+interval);
 					
-					if(AY_Utils.GetUtcDtSec() - iSeconds < interval){
+					if(AY_Utils.GetUtcDtSec() - lastAdTime < interval){
 						return false;
 					}
 				}
@@ -144,7 +144,7 @@ namespace RalbeVex.Private
 				AY_Data.SetInt ("sys",paramName + "_times", callTimes + 1,true);
 			}
 
-			int showTimesUntil = RalbeVex.Public.AY_Data.GetInt ("appparams",adType.ToString()+"_"+adTag.ToString()+"_until", 0);
+			int showTimesUntil = RalbeVex.Public.AY_Data.GetInt ("appparams",adType+"_"+adTag+"_until", 0);
 			AY_Debug.Log("AY_AdsUtils calltimes < showtimes_until "+callTimes+" "+showTimesUntil+" "+(callTimes < showTimesUntil));
 			if (callTimes < showTimesUntil) {
 				return false;
@@ -177,8 +177,8 @@ namespace RalbeVex.Private
 			if(AY_AdsUtils.AdTagShouldShow(adType,adTag)){
 				AY_Debug.Log("AY_AdsUtils ShowBanner: should show");
 				RalbeVex.Public.AY_Data.SetInt("sys","last_ad_"+adType+"_time",AY_Utils.GetUtcDtSec(),true);
-				JSONNode bannerDataS = bannerAds.GetRandomAd ();
-				if(bannerDataS != null && bannerDataS["ad_method"] != null && bannerDataS["ad_method"].Value == "bam"){
+				JSONNode bannerData = bannerAds.GetRandomAd ();
+				if(bannerData != null && bannerData["ad_method"] != null && bannerData["ad_method"].Value == "bam"){
 					AY_AdMob.ShowBanner();
 				}
 			}else{
@@ -258,8 +258,8 @@ namespace RalbeVex.Private
 				if (string.IsNullOrEmpty(adsDataString)) {
 					string store = AY_Utils.GetStoreTarget ();
 					string device = AY_Utils.GetDevice ();
-					string ret = string.Format ("AdsData/ads_{0}_{1}", store, device);
-					adsDataString = AY_File.ReadFromResources (ret);
+					string resourcePath = string.Format ("AdsData/ads_{0}_{1}", store, device);
+					adsDataString = AY_File.ReadFromResources (resourcePath);
 				}
 				adsData = JSONNode.Parse (adsDataString);
 			}

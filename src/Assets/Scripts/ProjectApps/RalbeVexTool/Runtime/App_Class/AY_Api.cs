@@ -13,13 +13,13 @@ namespace RalbeVex.Public
 	public class AY_Api {
 		const int requestFailedMaxCount = 10;
 
-		static Action<string> doResponeCallback;
+		static Action<string> doResponseCallback;
 		static bool sendingFlag;
 		static int requestFailedCount = 0;
 
 		public static void Init(Action<string> callback = null) {
 			sendingFlag = false;
-			doResponeCallback = callback;
+			doResponseCallback = callback;
 		}
 
 		public static void RequestSend() {
@@ -368,16 +368,16 @@ namespace RalbeVex.Public
 			}
 		}
 
-		static void DoRequestSuccess(string respone) {
+		static void DoRequestSuccess(string response) {
 			sendingFlag = false;
 			requestFailedCount = 0;
-			if (doResponeCallback != null) {
-				doResponeCallback(respone);
+			if (doResponseCallback != null) {
+				doResponseCallback(response);
 			}
 		}
 
 		public static void RequestDelaySend(float time = 2) {
-			AY_Helper.PerformWithDelay(time, new Action(RequestSend), 1);
+			AY_Helper.PerformWithDelay(time, RequestSend, 1);
 		}
 	}
 }

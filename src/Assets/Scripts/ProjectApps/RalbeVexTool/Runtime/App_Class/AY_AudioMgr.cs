@@ -106,24 +106,24 @@ namespace RalbeVex.Public
 			}
 		}
 
-		static string GetAudioSource(string audioName) {
+		static string GetAudioPath(string audioName) {
 			return string.Format(audioNameFormat, audioName);
 		}
 
 		public static void PlayMusic(string musicName, bool loop = true) {
-			var audioClip = Resources.Load<AudioClip>(GetAudioSource(musicName));
+			var audioClip = Resources.Load<AudioClip>(GetAudioPath(musicName));
 			musicSource.loop = loop;
 			musicSource.clip = audioClip;
 			musicSource.Play();
 		}
 
 		public static void PlayMusicFadein(string musicName) {
-			var audioClip = Resources.Load<AudioClip>(GetAudioSource(musicName));
+			var audioClip = Resources.Load<AudioClip>(GetAudioPath(musicName));
 			musicSource.loop = true;
-			instance.StartCoroutine(PlayMusicFadeinEnumetator(audioClip));
+			instance.StartCoroutine(PlayMusicFadeinEnumerator(audioClip));
 		}
 
-		static IEnumerator PlayMusicFadeinEnumetator(AudioClip clip) {
+		static IEnumerator PlayMusicFadeinEnumerator(AudioClip clip) {
 			float delay = 0.5f;
 			if (musicSource.clip != null) {
 				while (delay > 0) {
@@ -159,7 +159,7 @@ namespace RalbeVex.Public
 
 		public static void PlaySound(string soundName) {
 			if (!_soundMute) {
-				AY_Android.PlaySound(GetAudioSource(soundName));
+				AY_Android.PlaySound(GetAudioPath(soundName));
 			}
 		}
 

@@ -29,9 +29,9 @@ namespace RalbeVex.Public
 
 			AY_Helper.AddOnSystem(onSystemCall);
 
-			JSONNode snode = JSONNode.Parse("{}");
-			snode["items"]["hint"].AsInt = AY_ItemMgr.GetItemCount("hint");
-            AY_GTA.Init(snode);
+			JSONNode gtaParams = JSONNode.Parse("{}");
+			gtaParams["items"]["hint"].AsInt = AY_ItemMgr.GetItemCount("hint");
+            AY_GTA.Init(gtaParams);
             AY_AudioMgr.Init();
         }
 
@@ -59,8 +59,7 @@ namespace RalbeVex.Public
 
 		public static string[] GetHistoryVersions() {
 			string vers = AY_Data.GetString("sys", "history_version");
-			string[] versArr = vers.Split(',');
-			return versArr;
+			return vers.Split(',');
 		}
 
 		public static void ReportConversion() {
@@ -119,8 +118,7 @@ namespace RalbeVex.Public
 		}
 
 		public static void RateApp() {
-			string url = GetRateLink();
-			UnityEngine.Application.OpenURL(url);
+			UnityEngine.Application.OpenURL(GetRateLink());
 		}
 
 		public static string GetRateLink() {
@@ -164,28 +162,28 @@ namespace RalbeVex.Public
 		static void DoResponse(string jsonResult) {
 			AY_Debug.Log("AY_RalbeVex DoResponse\n" + jsonResult);
 
-			JSONNode responeData = JSON.Parse(jsonResult);
-			if (responeData == null || responeData.Count == 0) {
+			JSONNode responseData = JSON.Parse(jsonResult);
+			if (responseData == null || responseData.Count == 0) {
 				return;
 			}
 
-			if (responeData["aids"] != null) {
-				AY_Data.SetString("sys", "aids", responeData["aids"].Value, true);
+			if (responseData["aids"] != null) {
+				AY_Data.SetString("sys", "aids", responseData["aids"].Value, true);
 			}
 
-			if (responeData["ads"] != null && responeData["ads"]["nc"] == null) {
-				AY_AdsUtils.SetAdsData(responeData["ads"]);
+			if (responseData["ads"] != null && responseData["ads"]["nc"] == null) {
+				AY_AdsUtils.SetAdsData(responseData["ads"]);
 			}
 
-			if (responeData["params"] != null && responeData["params"]["nc"] == null) {
-				AY_Debug.Log("set params...\n" + responeData["params"].ToString());
-				AY_Data.SetJsonNode("appparams", responeData["params"], true);
+			if (responseData["params"] != null && responseData["params"]["nc"] == null) {
+				AY_Debug.Log("set params...\n" + responseData["params"].ToString());
+				AY_Data.SetJsonNode("appparams", responseData["params"], true);
 
-				if (responeData["params"]["video_sort"] != null) {
+				if (responseData["params"]["video_sort"] != null) {
 				}
 			}
 
-			if (responeData["action"] != null) {
+			if (responseData["action"] != null) {
 			} else {
 				int debugSeconds = AY_Data.GetInt("sys", "debug_interval_update", -1);
 				int seconds = 0;
@@ -205,9 +203,9 @@ namespace RalbeVex.Public
 					}
 				}
 
-				if (responeData["update"] != null && needShow) {
+				if (responseData["update"] != null && needShow) {
 					AY_Data.SetString("sys", "last_update_time", DateTime.UtcNow.ToString(), true);
-					ShowUpdateApp(responeData["update"]);
+					ShowUpdateApp(responseData["update"]);
 				}
 			}
 		}
