@@ -48,7 +48,7 @@ namespace Facebook.Unity
         }
 
         internal static Result Fail(string message, string type, int code) =>
-            new Result(FB.D("error", FB.D("message", message, "type", type, "code", code)), message);
+            new Result(FB.Dict("error", FB.Dict("message", message, "type", type, "code", code)), message);
 
         public IDictionary<string, object> ResultDictionary { get; }
         public bool Cancelled => false;
@@ -78,14 +78,14 @@ namespace Facebook.Unity
         {
             string id = FBData.Player[0];
             AccessToken.CurrentAccessToken = new AccessToken(id);
-            callback?.Invoke(new Result(D("access_token", "stand-in-token-" + id, "user_id", id,
+            callback?.Invoke(new Result(Dict("access_token", "stand-in-token-" + id, "user_id", id,
                 "granted_permissions", string.Join(",", permissions ?? new string[0]), "callback_id", "1")));
         }
 
         public static void LogOut() => AccessToken.CurrentAccessToken = null;
 
         public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null) =>
-            callback?.Invoke(new Result(D("postId", FBData.Player[0] + "_" + ++lastId, "callback_id", "1")));
+            callback?.Invoke(new Result(Dict("postId", FBData.Player[0] + "_" + ++lastId, "callback_id", "1")));
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) =>
             Request(to, filters, callback);
@@ -110,7 +110,7 @@ namespace Facebook.Unity
         {
             if (!IsLoggedIn) { callback?.Invoke(NotLoggedIn()); return; }
             string[][] pool = filters != null && filters.Contains("app_non_users") ? FBData.InvitableFriends : FBData.Friends;
-            callback?.Invoke(new Result(D("request", (++lastId).ToString(), "to", (to ?? pool.Select(p => p[0])).ToList())));
+            callback?.Invoke(new Result(Dict("request", (++lastId).ToString(), "to", (to ?? pool.Select(p => p[0])).ToList())));
         }
 
         // "me?fields=...": the player with every field the game asks for, friends and invitable friends included
@@ -120,8 +120,8 @@ namespace Facebook.Unity
             if (method != HttpMethod.GET || query.Split('?')[0].Trim('/') != "me")
                 return Result.Fail("Unsupported " + method.ToString().ToLowerInvariant() + " request.", "GraphMethodException", 100);
             Dictionary<string, object> me = Person(FBData.Player);
-            me["friends"] = D("data", FBData.Friends.Select(Person).ToList());
-            me["invitable_friends"] = D("data", FBData.InvitableFriends.Select(Person).ToList());
+            me["friends"] = Dict("data", FBData.Friends.Select(Person).ToList());
+            me["invitable_friends"] = Dict("data", FBData.InvitableFriends.Select(Person).ToList());
             return new Result(me);
         }
 
@@ -129,10 +129,10 @@ namespace Facebook.Unity
             Result.Fail("An active access token must be used to query information about the current user.", "OAuthException", 2500);
 
         static Dictionary<string, object> Person(string[] p) =>
-            D("first_name", p[1], "last_name", p[2], "name", p[1] + " " + p[2], "id", p[0],
-                "picture", D("data", D("url", "https://graph.example/" + p[0] + "/picture?width=100&height=100")));
+            Dict("first_name", p[1], "last_name", p[2], "name", p[1] + " " + p[2], "id", p[0],
+                "picture", Dict("data", Dict("url", "https://graph.example/" + p[0] + "/picture?width=100&height=100")));
 
-        internal static Dictionary<string, object> D(params object[] kv)
+        internal static Dictionary<string, object> Dict(params object[] kv)
         {
             var d = new Dictionary<string, object>();
             for (int i = 0; i + 1 < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];

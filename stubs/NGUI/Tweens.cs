@@ -1,4 +1,4 @@
-// Stands in for the NGUI-style tweens of DevelopEngine (global namespace as their callers use them):
+// Stands in for NGUI's tweens (global namespace, as in NGUI):
 // UITweener, TweenPosition, TweenScale, TweenAlpha, SpringPosition. They run in Update with Time.deltaTime.
 using System;
 using UnityEngine;

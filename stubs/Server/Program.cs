@@ -104,8 +104,8 @@ string Redeem(JsonNode req)
 string Fb(Dictionary<string, string> f)
 {
 	var users = (f.GetValueOrDefault("fbu") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-	string a = f.GetValueOrDefault("a");
-	if (a == "set")
+	string action = f.GetValueOrDefault("a");
+	if (action == "set")
 	{
 		foreach (var u in users)
 		{
@@ -121,7 +121,7 @@ string Fb(Dictionary<string, string> f)
 		}
 		return Result(1);
 	}
-	if (a != "get") return Result(0, "error_msg", "unknown action");
+	if (action != "get") return Result(0, "error_msg", "unknown action");
 	var names = (f.GetValueOrDefault("n") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 	var response = new JsonObject();
 	foreach (var u in users)

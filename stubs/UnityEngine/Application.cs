@@ -47,10 +47,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        static string S(object message) { return message is null ? "Null" : message.ToString(); }
-        public static void Log(object message) { Console.WriteLine(S(message)); }
+        static string Describe(object message) { return message is null ? "Null" : message.ToString(); }
+        public static void Log(object message) { Console.WriteLine(Describe(message)); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Console.WriteLine("[warning] " + S(message)); }
-        public static void LogError(object message) { Console.WriteLine("[error] " + S(message)); }
+        public static void LogWarning(object message) { Console.WriteLine("[warning] " + Describe(message)); }
+        public static void LogError(object message) { Console.WriteLine("[error] " + Describe(message)); }
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 
-        public override string ToString() { return "(" + F.One(x) + ", " + F.One(y) + ")"; }
+        public override string ToString() { return "(" + NumberText.OneDecimal(x) + ", " + NumberText.OneDecimal(y) + ")"; }
     }
 
     public struct Vector3
@@ -41,7 +41,7 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 
-        public override string ToString() { return "(" + F.One(x) + ", " + F.One(y) + ", " + F.One(z) + ")"; }
+        public override string ToString() { return "(" + NumberText.OneDecimal(x) + ", " + NumberText.OneDecimal(y) + ", " + NumberText.OneDecimal(z) + ")"; }
     }
 
     public struct Color
@@ -60,21 +60,21 @@ namespace UnityEngine
     {
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        static byte B(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-        public static implicit operator Color32(Color c) { return new Color32(B(c.r), B(c.g), B(c.b), B(c.a)); }
+        static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
+        public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
     }
 
     public struct Rect
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public override string ToString() { return "(x:" + F.Two(x) + ", y:" + F.Two(y) + ", width:" + F.Two(width) + ", height:" + F.Two(height) + ")"; }
+        public override string ToString() { return "(x:" + NumberText.TwoDecimals(x) + ", y:" + NumberText.TwoDecimals(y) + ", width:" + NumberText.TwoDecimals(width) + ", height:" + NumberText.TwoDecimals(height) + ")"; }
     }
 
-    static class F
+    static class NumberText
     {
-        public static string One(float f) { return f.ToString("F1", CultureInfo.InvariantCulture); }
-        public static string Two(float f) { return f.ToString("F2", CultureInfo.InvariantCulture); }
+        public static string OneDecimal(float f) { return f.ToString("F1", CultureInfo.InvariantCulture); }
+        public static string TwoDecimals(float f) { return f.ToString("F2", CultureInfo.InvariantCulture); }
     }
 
     public static class Mathf

@@ -68,7 +68,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         static Texture2D white;
-        internal Texture2D(int width) { this.width = height = width; }
+        internal Texture2D(int size) { width = height = size; }
         public static Texture2D whiteTexture { get { return white ?? (white = new Texture2D(4) { name = "UnityWhite" }); } }
     }
 
