@@ -38,8 +38,8 @@ public class GameController : MonoBehaviour
     private int ClickTime;
 
     private int iTemp;
-    private float fTemp;
-    private string strTemp;
+    private float solvePercent;
+    private string cellName;
     private int tempx;
     private int tempy;
     private Vec2 tempVec2;
@@ -67,7 +67,7 @@ public class GameController : MonoBehaviour
     private int[] wordHintedInfo;
     private bool[] wordAnsweredInfo;
     private bool isSolutioned;
-    private bool isSoved;
+    private bool isSolved;
 
     private List<string> restWordsList = new List<string>();
     private List<Vec2> pressButtons = new List<Vec2>();
@@ -118,12 +118,12 @@ public class GameController : MonoBehaviour
                 for (int j = 0; j < CurrentLevelInfo.mapSize; j++)
                 {
                     var temp = i * CurrentLevelInfo.mapSize + j;
-                    strTemp = i.ToString() + j.ToString();
+                    cellName = i.ToString() + j.ToString();
 
                     GameObject TempCB = null;
                     for (int k = 0; k < CBPool.Count; k++)
                     {
-                        if (CBPool.Pool[k].name == strTemp)
+                        if (CBPool.Pool[k].name == cellName)
                         {
                             TempCB = CBPool.Pool[k];
                             break;
@@ -204,14 +204,14 @@ public class GameController : MonoBehaviour
         for (int i = 0; i < CBPool.Count; i++)
         {
             var temp = CBPool.Pool[i].GetComponent<U_CharacterButton>();
-            strTemp = (i / 7).ToString() + (i % 7).ToString();
-            temp.name = strTemp;
-            temp.HoverArea.name = strTemp;
-            temp.ClickArea.name = strTemp;
+            cellName = (i / 7).ToString() + (i % 7).ToString();
+            temp.name = cellName;
+            temp.HoverArea.name = cellName;
+            temp.ClickArea.name = cellName;
 
             U_CharacterButton.Init_GetPrivateField(temp, this);
 
-            var tempCB = (U_CharacterButton)(CBPool.Pool[i].GetComponent<U_CharacterButton>());
+            var tempCB = CBPool.Pool[i].GetComponent<U_CharacterButton>();
             tempCB.ClickArea.Add(OnCharacterButtonClick, temp.name, P_EventType.OnDown);
             tempCB.HoverArea.Add(OnCharacterButtonClick, temp.name, P_EventType.OnDown);
             tempCB.HoverArea.Add(OnCharacterButtonPointerEnter, temp.name, P_EventType.OnEnter);
@@ -374,13 +374,13 @@ public class GameController : MonoBehaviour
         return false;
     }
 
-    public void OnFinishSelect(bool fuck = false)
+    public void OnFinishSelect(bool force = false)
     {
         if (isMoving)
         {
             if (canControl)
             {
-                if (Input.GetMouseButtonUp(0) || fuck)
+                if (Input.GetMouseButtonUp(0) || force)
                 {
                     TryPressCount++;
 
@@ -593,9 +593,9 @@ public class GameController : MonoBehaviour
         LoadJsonMapInfo(levelInfoJsn, level, mode);
         this.isNewLevel = isNewLevel;
 
-        int mian, ci;
-        GameMethod.ConvertLevel(level, out mian, out ci);
-        levelName = AY_Localization.GetText("MainLevelN" + mian) + " - " + ci;
+        int mainLevel, subLevel;
+        GameMethod.ConvertLevel(level, out mainLevel, out subLevel);
+        levelName = AY_Localization.GetText("MainLevelN" + mainLevel) + " - " + subLevel;
         pressedString = levelName;
 
         SetTitleText();
@@ -604,13 +604,13 @@ public class GameController : MonoBehaviour
         TryPressCount = 0;
 
         {
-            string fuckWD = string.Empty;
+            string joinedWords = string.Empty;
             if (CurrentLevelInfo.words != null && CurrentLevelInfo.words.Length > 0)
             {
-                fuckWD = string.Join(",", CurrentLevelInfo.words);
+                joinedWords = string.Join(",", CurrentLevelInfo.words);
             }
 
-            AY_GTA.TrackeventLevelBegin(CurrentLevelInfo.GetGTALevel(), CurrentLevelInfo.mode, fuckWD);
+            AY_GTA.TrackeventLevelBegin(CurrentLevelInfo.GetGTALevel(), CurrentLevelInfo.mode, joinedWords);
         }
     }
 
@@ -651,7 +651,7 @@ public class GameController : MonoBehaviour
         CurrentLevelInfo.words = new string[count];
         for (int i = 0; i < count; i++)
         {
-            CurrentLevelInfo.words[i] = (string)levelInfoJsn["words"][i];
+            CurrentLevelInfo.words[i] = levelInfoJsn["words"][i];
         }
     }
     public void SetMap()
@@ -689,8 +689,8 @@ public class GameController : MonoBehaviour
     {
         if (Mode == GameMode.Normal)
         {
-            if((fTemp = GameMethod.SolvePercentGet(GameApp.player.SelectedLevel)) > 0)
-                MiddleText.text = string.Format(AY_Localization.GetText("PlayGround1"), fTemp.ToString("f2"));
+            if((solvePercent = GameMethod.SolvePercentGet(GameApp.player.SelectedLevel)) > 0)
+                MiddleText.text = string.Format(AY_Localization.GetText("PlayGround1"), solvePercent.ToString("f2"));
             else
                 MiddleText.text = string.Empty;
         }
@@ -815,7 +815,7 @@ public class GameController : MonoBehaviour
         HintPool.GetComponent<GridLayoutGroup>().cellSize = new Vector2(1920, IntervalY[mapSize]);
 
         List<string> restWordsTemp = new List<string>();
-        int fuck = 0;
+        int filledWords = 0;
 
         for (int i = 0; i < words.Length; i++)
         {
@@ -833,8 +833,7 @@ public class GameController : MonoBehaviour
                 if(restWordsTemp.Count > 0){
                     if(MaxCountInLine[mapSize] > count + 1 + restWordsTemp[0].Length){
                         count = count + 1 + restWordsTemp[0].Length;
-                        var temp2 = restWordsTemp[0];
-                        wordsInThisLine.Add(temp2);
+                        wordsInThisLine.Add(restWordsTemp[0]);
                         restWordsTemp.RemoveAt(0);
                     }else{
                         break;
@@ -844,7 +843,7 @@ public class GameController : MonoBehaviour
                 }
             }
             //Call GenerateLine
-            GenerateLine(wordsInThisLine, count, IntervalX[CurrentLevelInfo.mode], words, ref fuck);
+            GenerateLine(wordsInThisLine, count, IntervalX[CurrentLevelInfo.mode], words, ref filledWords);
         }
     }
 
@@ -910,25 +909,25 @@ public class GameController : MonoBehaviour
             levelHintInfoSplit = levelHintInfo.Split('_');
         }
         //load "hinted"
-        var ifTrue = LoadHintedInfo(levelHintInfoSplit);
+        var hintedValid = LoadHintedInfo(levelHintInfoSplit);
 
         //load "answered"&&"if(is)solutioned ifSoled"
-        if (ifTrue)
+        if (hintedValid)
         {
-            isSoved         = levelHintInfoSplit[levelHintInfoSplit.Length - 1] == "1";
+            isSolved         = levelHintInfoSplit[levelHintInfoSplit.Length - 1] == "1";
             isSolutioned    = levelHintInfoSplit[levelHintInfoSplit.Length - 2] == "1";
             LoadAnsweredInfo(levelHintInfoSplit);
         }
         //re build hintinfo by used hint times
         else
         {
-            isSoved         = levelHintInfoSplit[levelHintInfoSplit.Length - 1] == "1";
+            isSolved         = levelHintInfoSplit[levelHintInfoSplit.Length - 1] == "1";
             isSolutioned    = levelHintInfoSplit[levelHintInfoSplit.Length - 2] == "1";
             LoadAnsweredInfo(levelHintInfoSplit);
 
             int usedHintCount;
-            bool ifSolutionSaled;
-            GameMethod.HintGetLevelUsedCount(CurrentLevelInfo.level, CurrentLevelInfo.mode, out ifSolutionSaled, out usedHintCount);
+            bool solved;
+            GameMethod.HintGetLevelUsedCount(CurrentLevelInfo.level, CurrentLevelInfo.mode, out solved, out usedHintCount);
 
             ReBuildHintedInfo(usedHintCount);
         }
@@ -950,14 +949,14 @@ public class GameController : MonoBehaviour
     }
     private string GetNewHintInfo()
     {
-        var fuck = "q";
+        var hintInfo = "q";
         for (var i = 0; i < CurrentLevelInfo.words.Length; i++)
         {
-            fuck += "_0_0";
+            hintInfo += "_0_0";
         }
-        fuck += "_0_0";
+        hintInfo += "_0_0";
 
-        return fuck;
+        return hintInfo;
     }
 
     private bool LoadHintedInfo(string[] infoSplit)
@@ -1016,10 +1015,7 @@ public class GameController : MonoBehaviour
         {
             if (AllHPs[i].name != "No")
             {
-                var wordIndexTemp = AllHPs[i].WordIndex;
-                var CharacterInWordTemp = AllHPs[i].CharacterInWordIndex;
-
-                if (CharacterInWordTemp < wordHintedInfo[wordIndexTemp])
+                if (AllHPs[i].CharacterInWordIndex < wordHintedInfo[AllHPs[i].WordIndex])
                 {
                     DealHPToHinted(AllHPs[i]);
                 }
@@ -1071,11 +1067,11 @@ public class GameController : MonoBehaviour
     }
     private bool IsHintInfoNeedSave()
     {
-        return !isSoved;
+        return !isSolved;
     }
     private bool IsHintConsume(int hintWordIndex)
     {
-        if (isSoved)
+        if (isSolved)
         {
             return false;
         }
@@ -1136,7 +1132,7 @@ public class GameController : MonoBehaviour
     }
     private void SaveAnsweredInfo(int i)
     {
-        if (!isSoved)
+        if (!isSolved)
         {
             wordAnsweredInfo[i] = true;
             SaveHintInfo();
@@ -1175,14 +1171,14 @@ public class GameController : MonoBehaviour
     {
         if (Mode == GameMode.Normal && isNewLevel)
         {
-            isSoved = true;
+            isSolved = true;
             SaveHintInfo();
         }
         else if (Mode == GameMode.Daily)
         {
-            if (!isSoved)
+            if (!isSolved)
             {
-                isSoved = true;
+                isSolved = true;
                 SaveHintInfo();
             }
         }
@@ -1210,7 +1206,7 @@ public class GameController : MonoBehaviour
             temp += "_" + (wordAnsweredInfo[i] ? "1" : "0");
         }
         temp += "_" + (isSolutioned ? 1 : 0);
-        temp += "_" + (isSoved ? 1 : 0);
+        temp += "_" + (isSolved ? 1 : 0);
         return temp;
     }
 

@@ -66,7 +66,7 @@ public class GameApp : AY_BaseGameApp
 				instance = FindObjectOfType(typeof(GameApp)) as GameApp;
 				if (instance == null)
 				{
-					instance = new GameObject("_"+typeof(GameApp).Name).AddComponent<GameApp>() as GameApp;
+					instance = new GameObject("_"+typeof(GameApp).Name).AddComponent<GameApp>();
 					DontDestroyOnLoad(instance);
 				}
 			}
@@ -101,8 +101,8 @@ public class GameApp : AY_BaseGameApp
 	}
 
 	void AddGlobalListener(){
-		AY_EventDispatcher.Instance.AddListener("redeem_get_item", (evnet)=>{
-			Dictionary<string, int> itemDic = (Dictionary<string, int>) evnet.data;
+		AY_EventDispatcher.Instance.AddListener("redeem_get_item", (evt)=>{
+			Dictionary<string, int> itemDic = (Dictionary<string, int>) evt.data;
 			if(itemDic.ContainsKey("hint")){
 				GameMethod.IENextFrameMethod(()=> {
 					AY_ViewManager.defaultInstance.AddHud("AddHintHud", AY_EffectType.None, itemDic["hint"].ToString()+"_0");

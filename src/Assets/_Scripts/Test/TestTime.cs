@@ -28,7 +28,6 @@ public class TestTime : MonoBehaviour
 	{
 		DateTime start = Convert.ToDateTime (dateStart.ToShortDateString ());
 		DateTime end = Convert.ToDateTime (dateEnd.ToShortDateString ());
-		TimeSpan sp = end.Subtract (start);
-		return sp.Days;
+		return end.Subtract (start).Days;
 	}
 }

@@ -34,21 +34,21 @@ namespace RalbeVex.Public
 
                 if (dataType == 0)
                 {
-                    string sta = AY_File.ReadFromResources(filePath);
-                    if (string.IsNullOrEmpty(sta))
+                    string json = AY_File.ReadFromResources(filePath);
+                    if (string.IsNullOrEmpty(json))
                     {
-                        sta = "{}";
+                        json = "{}";
                     }
-                    jsonNode = JSON.Parse(sta);
+                    jsonNode = JSON.Parse(json);
                 }
                 else if (dataType == 1)
                 {
-                    string sta = AY_File.ReadFromFile(filePath);
-                    if (string.IsNullOrEmpty(sta))
+                    string json = AY_File.ReadFromFile(filePath);
+                    if (string.IsNullOrEmpty(json))
                     {
-                        sta = "{}";
+                        json = "{}";
                     }
-                    jsonNode = JSON.Parse(sta);
+                    jsonNode = JSON.Parse(json);
                 }
 
                 if (jsonNode == null)

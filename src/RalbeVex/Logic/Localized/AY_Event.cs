@@ -11,7 +11,6 @@ namespace RalbeVex.Public
         public AY_Event(object type, object data)
         {
             this.type = type;
-            this.target = target;
             this.data = data;
         }
 

@@ -138,8 +138,6 @@ namespace RalbeVex.Public
             }
             catch (InvalidCastException)
             {
-                object target = handler.Target;
-
                 string methodName = handler.Method.Name;
                 String msg = "call method exception: " + methodName;
 

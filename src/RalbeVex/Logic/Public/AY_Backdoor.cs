@@ -85,9 +85,9 @@ namespace RalbeVex.Public
             }
             else if(mainCmd.StartsWith("rmdebuginterval_"))
             {
-                string adType2 = mainCmd.Split(new char[]{'_'})[1];
-                AY_Debug.Log("AY_Backdoor ad_type: " + adType2);
-                AY_Data.DeleteKey(AY_Data.STR_SYS,"debug_interval_" + adType2);
+                string adType = mainCmd.Split(new char[]{'_'})[1];
+                AY_Debug.Log("AY_Backdoor ad_type: " + adType);
+                AY_Data.DeleteKey(AY_Data.STR_SYS,"debug_interval_" + adType);
                 isHandled = true;
             }
             else if(mainCmd.StartsWith("debugnofirst_"))
@@ -104,9 +104,9 @@ namespace RalbeVex.Public
             }
             else if(mainCmd.StartsWith("rmdebugnofirst_"))
             {
-                string adType2 = mainCmd.Split(new char[]{'_'})[1];
-                AY_Debug.Log("AY_Backdoor ad_type: " + adType2);
-                AY_Data.DeleteKey(AY_Data.STR_SYS,"debug_no_first_seconds_" + adType2);
+                string adType = mainCmd.Split(new char[]{'_'})[1];
+                AY_Debug.Log("AY_Backdoor ad_type: " + adType);
+                AY_Data.DeleteKey(AY_Data.STR_SYS,"debug_no_first_seconds_" + adType);
                 isHandled = true;
             }
             else if(mainCmd == "resolution")
@@ -126,7 +126,7 @@ namespace RalbeVex.Public
                 string id = string.Empty;
                 string secret = string.Empty;
                 int targetType = AY_Utils.GetTargetType();
-                if(targetType == 1)
+                if(targetType == (int)TargetType.AppStore)
                 {
                     id = ChartboostSDK.CBSettings.getIOSAppId();
                     secret = ChartboostSDK.CBSettings.getIOSAppSecret();

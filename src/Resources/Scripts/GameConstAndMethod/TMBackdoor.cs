@@ -30,32 +30,32 @@ public class GameCheat
 			AY_IAPMgr.isTestMode = false;
 			break;
 		case "unlock4":
-			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (4), 500, true);
+			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (4), GameConst.BreakLevel, true);
 			GameApp.player.GetLocalRecoder ();
 			break;
 		case "unlock5":
-			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (5), 500, true);
+			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (5), GameConst.BreakLevel, true);
 			GameApp.player.GetLocalRecoder ();
 			break;
 		case "unlock6":
-			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (6), 500, true);
+			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (6), GameConst.BreakLevel, true);
 			GameApp.player.GetLocalRecoder ();
 			break;	
 		case "unlock7":
-			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (7), 500, true);
+			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (7), GameConst.BreakLevel, true);
 			GameApp.player.GetLocalRecoder ();
 			break;	
 		case "unlock8":
-			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (8), 500, true);
+			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (8), GameConst.BreakLevel, true);
 			GameApp.player.GetLocalRecoder ();
 			break;	
 		case "unlock9":
-			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (9), 500, true);
+			AY_Data.SetInt (GameConst.AppRecorder, RecordConst.GetLevelRecordKey (9), GameConst.BreakLevel, true);
 			GameApp.player.GetLocalRecoder ();
 			break;	
 		case "unlockall":
 			for (int i = 4; i <= 9; i++) {
-				AY_Data.SetInt (GameConst.AppRecorder,RecordConst.GetLevelRecordKey(i), 500, true);
+				AY_Data.SetInt (GameConst.AppRecorder,RecordConst.GetLevelRecordKey(i), GameConst.BreakLevel, true);
 			}
 			GameApp.player.GetLocalRecoder();
 			break;
@@ -83,18 +83,18 @@ public class GameCheat
 			return false;
 		}
 		int mode,index;
-		bool success=int.TryParse(split[0].ToString(),out mode);
+		bool success=int.TryParse(split[0],out mode);
 		if(!success){
 			return false;
 		}
-		success=int.TryParse(split[1].ToString(),out index);
+		success=int.TryParse(split[1],out index);
 		if(!success){
 			return false;
 		}
 		if(mode<4||mode>15){
 			return false;
 		}
-		if(index<1||index>500){
+		if(index<1||index>GameConst.BreakLevel){
 			return false;
 		}
 

@@ -43,8 +43,8 @@ public static class GameMethod {
         }
 		if (!AY_Data.GetBool(GameConst.AppRecorder,RecordConst.HaveClickRate))
 		{
-			int selectedlevel = GameApp.player.SelectedMainLevel;
-			if (selectedlevel == 3 || selectedlevel == 7 || selectedlevel == 11 || selectedlevel == 15 || selectedlevel == 19 || selectedlevel == 23)
+			int selectedMainLevel = GameApp.player.SelectedMainLevel;
+			if (selectedMainLevel == 3 || selectedMainLevel == 7 || selectedMainLevel == 11 || selectedMainLevel == 15 || selectedMainLevel == 19 || selectedMainLevel == 23)
 			{
 				return true;
 			}
@@ -62,8 +62,8 @@ public static class GameMethod {
             //300
 			if (GameApp.player.SelectedLevel == GameConst.UnlockPackLevel+1)
             {
-				int nextindex = GameApp.player.currentModeIndex;
-				if (nextindex < 9 && !GameApp.levelMgr.IsPackAlreadyUnlocked (nextindex+1)) {
+				int packIndex = GameApp.player.currentModeIndex;
+				if (packIndex < 9 && !GameApp.levelMgr.IsPackAlreadyUnlocked (packIndex+1)) {
                     return true;
                 }
             }
@@ -131,16 +131,16 @@ public static class GameMethod {
 			isSolved = record[record.Length - 1] == '1';
             hintCount = 0;
 			if(record[0]!='q'){
-				string count=record.Substring(0,record.Length/2-1);
-	            foreach (char da in count)
+				string digits=record.Substring(0,record.Length/2-1);
+	            foreach (char digit in digits)
 	            {
-	                hintCount += int.Parse(da.ToString());
+	                hintCount += int.Parse(digit.ToString());
 	            }
 			}
 			else{
-				string[] count=record.Split('_');
-				for (int i = 0; i < (count.Length-3)/2; i++) {
-					hintCount+=int.Parse(count[i+1]);
+				string[] parts=record.Split('_');
+				for (int i = 0; i < (parts.Length-3)/2; i++) {
+					hintCount+=int.Parse(parts[i+1]);
 				}
 			}
         }

@@ -7,13 +7,13 @@ public class TestIEnumerator : MonoBehaviour
     int count = 0;
     TestOtherIEnumerator Other;
 
-    IEnumerator fuck ()
+    IEnumerator LogCountLater ()
     {
         int a = count++;
         yield return new WaitForSeconds (1f);
         Debug.Log ("this is IEnumerator : " + a);
     }
-    IEnumerator fuck2 (int a)
+    IEnumerator LogValueLater (int a)
     {
         yield return new WaitForSeconds (1f);
         Debug.Log ("this is int IEnumerator : " + a);
@@ -28,11 +28,11 @@ public class TestIEnumerator : MonoBehaviour
         {
             if (GUILayout.Button ("StartCoroutine"))
             {
-                StartCoroutine (fuck ());
+                StartCoroutine (LogCountLater ());
             }
             if (GUILayout.Button ("StopCoroutine"))
             {
-                StopCoroutine (fuck ());
+                StopCoroutine (LogCountLater ());
             }
             if (GUILayout.Button ("StopAllCoroutines"))
             {
@@ -41,31 +41,31 @@ public class TestIEnumerator : MonoBehaviour
 
             if (GUILayout.Button ("StartCoroutine2"))
             {
-                StartCoroutine (fuck2 (2));
+                StartCoroutine (LogValueLater (2));
             }
             if (GUILayout.Button ("StopCoroutine2Error"))
             {
-                StopCoroutine (fuck2 (1));
+                StopCoroutine (LogValueLater (1));
             }
             if (GUILayout.Button ("StopCoroutine2Right"))
             {
-                StopCoroutine (fuck2 (2));
+                StopCoroutine (LogValueLater (2));
             }
 
             if (GUILayout.Button ("StartCoroutine and StopAllCoroutines"))
             {
-                StartCoroutine (fuck ());
+                StartCoroutine (LogCountLater ());
                 StopAllCoroutines ();
             }
 
 
             if (GUILayout.Button ("StartOtherCoroutine"))
             {
-                StartCoroutine (Other.fuck ());
+                StartCoroutine (Other.LogCountLater ());
             }
             if (GUILayout.Button ("StartOtherCoroutine and StopAllCoroutines"))
             {
-                StartCoroutine (Other.fuck ());
+                StartCoroutine (Other.LogCountLater ());
                 StopAllCoroutines ();
             }
         }

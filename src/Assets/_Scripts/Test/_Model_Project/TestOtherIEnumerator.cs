@@ -4,7 +4,7 @@ using System.Collections;
 public class TestOtherIEnumerator
 {
     int count = 0;
-    public IEnumerator fuck ()
+    public IEnumerator LogCountLater ()
     {
         int a = count++;
         yield return new WaitForSeconds (1f);
