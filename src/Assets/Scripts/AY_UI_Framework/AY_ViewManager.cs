@@ -465,7 +465,7 @@ namespace SYVORIX.UIFrame
             if (index < 0 || index > dlgList.Count - 1)
                 return null;
 
-            return dlgList[index].view as AY_DialogView;
+            return dlgList[index].view;
         }
 
         /// <summary>
@@ -1119,8 +1119,7 @@ namespace SYVORIX.UIFrame
                         string key = "Screen-" + explicitCacheScreenList[i];
                         if (!cacheViews.ContainsKey(key))
                         {
-                            AY_View view = null;
-                            view = AddView(cacheLayer, global::SYVORIX.UIFrame.ViewType.Screen, explicitCacheScreenList[i], 1);
+                            AY_View view = AddView(cacheLayer, global::SYVORIX.UIFrame.ViewType.Screen, explicitCacheScreenList[i], 1);
                             if (view != null)
                             {
                                 cacheViews[key] = view;
@@ -1144,8 +1143,7 @@ namespace SYVORIX.UIFrame
                         string key = "Dialog-" + explicitCacheDialogList[i];
                         if (!cacheViews.ContainsKey(key))
                         {
-                            AY_View view = null;
-                            view = AddView(cacheLayer, global::SYVORIX.UIFrame.ViewType.Dialog, explicitCacheDialogList[i], 1);
+                            AY_View view = AddView(cacheLayer, global::SYVORIX.UIFrame.ViewType.Dialog, explicitCacheDialogList[i], 1);
                             if (view != null)
                             {
                                 cacheViews[key] = view;

@@ -8,7 +8,7 @@ public class FinishGameScreen : AY_ScreenView
 
     public Transform EffectCenter;
     public Text FinishGameText;
-    bool ifPupupRate;
+    bool ifPopupRate;
     public override void OnInit()
     {
         AY_ViewUtil.TransformFullParent(rectTransform);
@@ -17,7 +17,7 @@ public class FinishGameScreen : AY_ScreenView
     public override void OnLoad(object args)
     {
         base.OnLoad(args);
-        ifPupupRate = !AY_Data.GetBool("apprecorder", "HaveClickRate");
+        ifPopupRate = !AY_Data.GetBool("apprecorder", "HaveClickRate");
         FinishGameText.text = AY_Localization.GetText("FinishGame2", GameApp.player.currentModeIndex.ToString());
 
     }
@@ -31,7 +31,7 @@ public class FinishGameScreen : AY_ScreenView
     {
         base.OnEnterEnd();
         StarEffectHud.Instance.DoEffect(EffectCenter.position);
-        if (ifPupupRate)
+        if (ifPopupRate)
         {
             PopupRateDialog();
         }

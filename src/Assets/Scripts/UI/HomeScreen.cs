@@ -65,7 +65,7 @@ public class HomeScreen : AY_ScreenView
             for (int i = 4; i <= 6; i++)
             {
                 //if top level > 300, unlock next 
-                if (GameApp.levelMgr.GetPackTopLevel(i) > 300)
+                if (GameApp.levelMgr.GetPackTopLevel(i) > GameConst.UnlockPackLevel)
                 {
                     GameMethod.UnlockPack(i + 1);
                 }
@@ -87,15 +87,15 @@ public class HomeScreen : AY_ScreenView
     }
     protected override void InitButton()
     {
-        BtnActions.Add("btn_Play", BtnMainLevel);
+        BtnActions.Add("btn_Play", BtnPlay);
         BtnActions.Add("btn_LeaderBoard", BtnLeaderBoard);
         BtnActions.Add("btn_Setting", BtnSetting);
         BtnActions.Add("btn_Shop", BtnShop);
-        BtnActions.Add("btn_Dialy", BtnDialy);
+        BtnActions.Add("btn_Dialy", BtnDaily);
         BtnActions.Add("btn_AndroidBack", BtnAndroidBack);
         base.InitButton();
     }
-    static void BtnDialy()
+    static void BtnDaily()
     {
         AY_ViewManager.defaultInstance.GotoScreenForward("DailyScreen");
     }
@@ -111,7 +111,7 @@ public class HomeScreen : AY_ScreenView
     {
         AY_ViewManager.defaultInstance.DefPopupDialog("ShopDialog");
     }
-    static void BtnMainLevel()
+    static void BtnPlay()
     {
         AY_GTA.TrackeventStartClick("btn_Play");
         AY_ViewManager.defaultInstance.GotoScreenForward("ModeScreen");

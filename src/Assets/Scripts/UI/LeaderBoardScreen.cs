@@ -57,13 +57,10 @@ public class LeaderBoardScreen : AY_ScreenView
         if (viewManager.GetCurrentScreen() == this)
         {
             Debug.Log("LBs : " + ret.Count);
-            RectTransform temp = LBPool.gameObject.GetComponent<RectTransform>();
             int count = ret.Count > 50 ? 50 : ret.Count;
             for (int i = 0; i < count; i++)
             {
-                U_LBPrefab lb = null;
-
-                lb = (Instantiate(LBPrefab) as GameObject).GetComponent<U_LBPrefab>();
+                U_LBPrefab lb = (Instantiate(LBPrefab) as GameObject).GetComponent<U_LBPrefab>();
                 lb.transform.SetParent(LBPool, true);
                 lb.transform.localScale = Vector3.one;
 

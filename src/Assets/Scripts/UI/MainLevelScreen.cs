@@ -11,7 +11,7 @@ public class MainLevelScreen : AY_ScreenView
     public int ShowCount = 10;
     public Text Title;
     int lastAnchor = -1;
-    int mainLevelCount = 26;
+    int mainLevelCount = GameConst.BreakMainLevel;
     float layoutSpacing;
     public GameObject MainLevelPrefab;
 
@@ -68,10 +68,10 @@ public class MainLevelScreen : AY_ScreenView
         btnCell = new RectTransform[mainLevelCount];
         for (int i = 0; i < mainLevelCount; i++)
         {
-            Transform temp = new GameObject().GetComponent<Transform>();
-            temp.name = (i + 1).ToString();
-            temp.SetParent(mScrollRect.content);
-            btnCell[i] = temp.gameObject.AddComponent<RectTransform>();
+            Transform cell = new GameObject().GetComponent<Transform>();
+            cell.name = (i + 1).ToString();
+            cell.SetParent(mScrollRect.content);
+            btnCell[i] = cell.gameObject.AddComponent<RectTransform>();
             btnCell[i].localScale = Vector3.one;
         }
     }
@@ -126,18 +126,18 @@ public class MainLevelScreen : AY_ScreenView
     {
         layoutSpacing = mScrollRect.content.GetComponent<VerticalLayoutGroup>().spacing;
     }
-    int tempInt;
+    int anchorIndex;
     public int GetAnchorPos()
     {
-        tempInt = (int)(mScrollRect.content.anchoredPosition.y / layoutSpacing);
-        if (tempInt < 0)
+        anchorIndex = (int)(mScrollRect.content.anchoredPosition.y / layoutSpacing);
+        if (anchorIndex < 0)
         {
-            tempInt = 0;
+            anchorIndex = 0;
         }
-        if (tempInt > mainLevelCount - 1)
+        if (anchorIndex > mainLevelCount - 1)
         {
-            tempInt = mainLevelCount - 1;
+            anchorIndex = mainLevelCount - 1;
         }
-        return tempInt;
+        return anchorIndex;
     }
 }

@@ -32,22 +32,22 @@ public class StarEffectHud : AY_HudView
     public override void OnInit()
     {
         Pool.gameObject.SetActive(false);
-        U_StarEffectPrefab temp;
+        U_StarEffectPrefab star;
         for (int i = 0; i < count / 2; i++)
         {
-            temp = (Instantiate(prefab) as GameObject).GetComponent<U_StarEffectPrefab>();
-            poolPrefabs.Add(temp);
-            temp.transform.SetParent(Pool.transform);
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<Image>().sprite = Star1;
+            star = (Instantiate(prefab) as GameObject).GetComponent<U_StarEffectPrefab>();
+            poolPrefabs.Add(star);
+            star.transform.SetParent(Pool.transform);
+            star.transform.localScale = Vector3.one;
+            star.GetComponent<Image>().sprite = Star1;
         }
         for (int i = count / 2; i < count; i++)
         {
-            temp = (Instantiate(prefab) as GameObject).GetComponent<U_StarEffectPrefab>();
-            poolPrefabs.Add(temp);
-            temp.transform.SetParent(Pool.transform);
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<Image>().sprite = Star2;
+            star = (Instantiate(prefab) as GameObject).GetComponent<U_StarEffectPrefab>();
+            poolPrefabs.Add(star);
+            star.transform.SetParent(Pool.transform);
+            star.transform.localScale = Vector3.one;
+            star.GetComponent<Image>().sprite = Star2;
         }
     }
     public void DoEffect(Vector3 position)

@@ -28,9 +28,9 @@ public class WinSubLevelDialog : AY_DialogView
     public float dur;
     public float time;
 
-    private float eveTime;
+    private float stepTime;
     private float interval;
-    private float temp;
+    private float shownScore;
     private int now;
 
 
@@ -83,9 +83,9 @@ public class WinSubLevelDialog : AY_DialogView
             DL_WinSubInit();
         }
     }
-    public void NL_WinSubInit(bool isLastLevel, int subLevel, int mainLevel, string mainLevelName) {
+    public void NL_WinSubInit(bool isNewLevel, int subLevel, int mainLevel, string mainLevelName) {
         Title.text = Titles[Random.Range(0, Titles.Length)];
-        if (isLastLevel)
+        if (isNewLevel)
         {
             int point = 5 * subLevel;
             if (mainLevel <= 2)
@@ -93,7 +93,6 @@ public class WinSubLevelDialog : AY_DialogView
                 point *= 2;
             }
             WinSubText.text = string.Format(AY_Localization.GetText("WinSubLevelA1"), point, mainLevelName.ToUpper());
-            int gloablLevel = GameMethod.ConvertLevel(mainLevel,subLevel);
             to = GameMethod.GetTotalScoreRecord();
             from = to - winInfo.Mode;
             SetDistanceText(from);
@@ -101,8 +100,6 @@ public class WinSubLevelDialog : AY_DialogView
         else
         {
             WinSubText.text = AY_Localization.GetText("WinSubLevelA2");
-            int localLevel = 0;
-            GameMethod.ConvertLevel(GameApp.player.TopMainLevel,GameApp.player.TopSubLevel, out localLevel);
             to = GameMethod.GetTotalScoreRecord();
             SetDistanceText(to);
             }
@@ -144,15 +141,15 @@ public class WinSubLevelDialog : AY_DialogView
         SetDistanceText(from);
         AY_ViewManager.defaultInstance.SetDisable(wait);
         yield return new WaitForSeconds(wait);
-        temp = (float)from;
-        eveTime = dur / time;
-        interval = (float)(to - from) / time;
+        shownScore = from;
+        stepTime = dur / time;
+        interval = (to - from) / time;
         for (int i = 0; i < time; i++)
         {
-            temp += interval;
-            now = (int)temp;
+            shownScore += interval;
+            now = (int)shownScore;
             SetDistanceText(now);
-            yield return new WaitForSeconds(eveTime);
+            yield return new WaitForSeconds(stepTime);
         }
         SetDistanceText(to);
         StartCoroutine(AutoClose());

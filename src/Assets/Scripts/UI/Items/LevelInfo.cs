@@ -46,10 +46,10 @@ public class LevelInfo
 				break;
 			}
 		}
-		int num = levelNode ["words"].Count;
-		words = new string[num];
-		for (int j = 0; j < num; j++) {
-			words[j] = (string) levelNode ["words"][j];
+		int wordCount = levelNode ["words"].Count;
+		words = new string[wordCount];
+		for (int j = 0; j < wordCount; j++) {
+			words[j] = levelNode ["words"][j];
 		}
 	}
 

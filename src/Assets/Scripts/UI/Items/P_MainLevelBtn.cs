@@ -98,7 +98,7 @@ public class P_MainLevelBtn : MonoBehaviour {
         b.MainLevel = mainLevel;
     }
 
-    private static void InitLevelNumber(P_MainLevelBtn p_MainLevelBtn, int mainLevel) {
-        p_MainLevelBtn.LevelNumber.text = mainLevel.ToString();
+    private static void InitLevelNumber(P_MainLevelBtn b, int mainLevel) {
+        b.LevelNumber.text = mainLevel.ToString();
     }
 }

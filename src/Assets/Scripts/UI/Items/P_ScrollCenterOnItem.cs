@@ -64,16 +64,16 @@ public class P_ScrollCenterOnItem : ScrollRect {
     public override void OnEndDrag(PointerEventData eventData) {
         base.OnEndDrag(eventData);
         int index = -1;
-        float f = -1f;
+        float nearestDistance = -1f;
         for (int i = 0; i < CenterPosition.Length; i++) {
-            if (f < 0f) {
-                f = Mathf.Abs(CenterPosition[i] - content.localPosition.x); if (i == CurIndex) { f /= Modify; }
+            if (nearestDistance < 0f) {
+                nearestDistance = Mathf.Abs(CenterPosition[i] - content.localPosition.x); if (i == CurIndex) { nearestDistance /= Modify; }
                 index = 0;
             }
             else {
-                float ff = Mathf.Abs(CenterPosition[i] - content.localPosition.x); if (i == CurIndex) { ff /= Modify; }
-                if (f > ff) {
-                    f = ff;
+                float distance = Mathf.Abs(CenterPosition[i] - content.localPosition.x); if (i == CurIndex) { distance /= Modify; }
+                if (nearestDistance > distance) {
+                    nearestDistance = distance;
                     index = i;
                 }
             }

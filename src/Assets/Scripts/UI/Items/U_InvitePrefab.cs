@@ -17,39 +17,39 @@ public class U_InvitePrefab : MonoBehaviour {
 
     void Update() { }
 
-    public static void Init(U_InvitePrefab temp) {
-        U_InviteToggle.Init(temp.selectToggle);
+    public static void Init(U_InvitePrefab item) {
+        U_InviteToggle.Init(item.selectToggle);
     }
 
-    public static void Update(U_InvitePrefab temp, RalbeVex.Public.FBFriend aFriend) {
-        SetActive(temp, true);
-        temp.aFriend = aFriend;
-        SetName(temp);
-        temp.StartCoroutine(SetPic(temp));
-        U_InviteToggle.SetSelected(temp.selectToggle, false);
+    public static void Update(U_InvitePrefab item, RalbeVex.Public.FBFriend aFriend) {
+        SetActive(item, true);
+        item.aFriend = aFriend;
+        SetName(item);
+        item.StartCoroutine(SetPic(item));
+        U_InviteToggle.SetSelected(item.selectToggle, false);
 
     }
 
-    public static void SetActive(U_InvitePrefab temp, bool ifActive) {
-        temp.gameObject.SetActive(ifActive);
+    public static void SetActive(U_InvitePrefab item, bool ifActive) {
+        item.gameObject.SetActive(ifActive);
     }
 
-    static void SetName(U_InvitePrefab temp) {
-        temp.FBName.text = temp.aFriend.name;
-        if (temp.FBName.text.Length > 14) {
-            temp.FBName.text = temp.FBName.text.Substring(0, 13) + "...";
+    static void SetName(U_InvitePrefab item) {
+        item.FBName.text = item.aFriend.name;
+        if (item.FBName.text.Length > 14) {
+            item.FBName.text = item.FBName.text.Substring(0, 13) + "...";
         }
     }
 
-    static IEnumerator SetPic(U_InvitePrefab temp) {
-        WWW picWWW = new WWW(temp.aFriend.picUrl);
+    static IEnumerator SetPic(U_InvitePrefab item) {
+        WWW picWWW = new WWW(item.aFriend.picUrl);
         while(!picWWW.isDone) {
             yield return new WaitForSeconds(1f);
         }
         if (string.IsNullOrEmpty(picWWW.error)) {
             int side = Mathf.Min(picWWW.texture.width, picWWW.texture.height);
             Rect textureRect = new Rect(0f, 0f, side, side);
-            temp.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
+            item.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
         }
         picWWW.Dispose();
     }

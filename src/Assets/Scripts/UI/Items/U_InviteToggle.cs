@@ -10,9 +10,9 @@ public class U_InviteToggle : U_MonoSelectItem {
     public Sprite tog_selected;
     public Sprite tog_unselected;
 
-    public static void Init(U_InviteToggle temp) {
-        temp.Trigger.Add(temp.SelectThis, P_EventType.OnDown);
-        temp.Trigger.Add(temp.OnClick, P_EventType.OnClick);
+    public static void Init(U_InviteToggle toggle) {
+        toggle.Trigger.Add(toggle.SelectThis, P_EventType.OnDown);
+        toggle.Trigger.Add(toggle.OnClick, P_EventType.OnClick);
     }
 
     public void OnClick() {
@@ -20,9 +20,9 @@ public class U_InviteToggle : U_MonoSelectItem {
         mImage.sprite = isSelected ? tog_selected : tog_unselected;
     }
 
-    public static void SetSelected(U_InviteToggle temp, bool ifSelected) {
-        temp.isSelected = ifSelected;
-        temp.mImage.sprite = temp.isSelected ? temp.tog_selected : temp.tog_unselected;
+    public static void SetSelected(U_InviteToggle toggle, bool ifSelected) {
+        toggle.isSelected = ifSelected;
+        toggle.mImage.sprite = toggle.isSelected ? toggle.tog_selected : toggle.tog_unselected;
         OnChangeInvitePrefabToggle();
     }
 

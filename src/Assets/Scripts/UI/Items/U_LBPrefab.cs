@@ -18,51 +18,51 @@ public class U_LBPrefab : MonoBehaviour {
     public Image cap;
     public Sprite unknowperson;
 
-    public static void Update(U_LBPrefab temp, RalbeVex.Public.FBFriend friend, int rank) {
-        SetActive(temp, true);
-        temp.aFriend = friend;
-        SetInfo(temp, friend);
-        SetNameRankCup(temp, rank);
-        temp.StartCoroutine(SetPic(temp));
+    public static void Update(U_LBPrefab item, RalbeVex.Public.FBFriend friend, int rank) {
+        SetActive(item, true);
+        item.aFriend = friend;
+        SetInfo(item, friend);
+        SetNameRankCup(item, rank);
+        item.StartCoroutine(SetPic(item));
     }
 
-    public static void SetInfo(U_LBPrefab temp, RalbeVex.Public.FBFriend friend) {
-        temp.info.text = friend.property["Level"];
+    public static void SetInfo(U_LBPrefab item, RalbeVex.Public.FBFriend friend) {
+        item.info.text = friend.property["Level"];
     }
 
-    static void SetNameRankCup(U_LBPrefab temp, int rank) {
-        if (temp.aFriend != AY_Facebook.me)
-            temp.FBName.text = temp.aFriend.name;
+    static void SetNameRankCup(U_LBPrefab item, int rank) {
+        if (item.aFriend != AY_Facebook.me)
+            item.FBName.text = item.aFriend.name;
         else
-            temp.FBName.text = "You";
-        if (temp.FBName.text.Length > 14) {
-            temp.FBName.text = temp.FBName.text.Substring(0, 13) + "...";
+            item.FBName.text = "You";
+        if (item.FBName.text.Length > 14) {
+            item.FBName.text = item.FBName.text.Substring(0, 13) + "...";
         }
-        temp.rank = rank;
+        item.rank = rank;
         if (rank < 4) {
-            temp.cap.enabled = true;
-            temp.cap.sprite = AY_Resources.LoadSprite("LeaderBoardPrefab/lb_cup" + rank);
+            item.cap.enabled = true;
+            item.cap.sprite = AY_Resources.LoadSprite("LeaderBoardPrefab/lb_cup" + rank);
         }
         else
-            temp.cap.enabled = false;
-        temp.rankText.text = temp.rank.ToString();
+            item.cap.enabled = false;
+        item.rankText.text = item.rank.ToString();
     }
 
-    static IEnumerator SetPic(U_LBPrefab temp) {
-        WWW picWWW = new WWW(temp.aFriend.picUrl);
+    static IEnumerator SetPic(U_LBPrefab item) {
+        WWW picWWW = new WWW(item.aFriend.picUrl);
         while (!picWWW.isDone) {
             yield return new WaitForSeconds(1f);
         }
         int side = Mathf.Min(picWWW.texture.width, picWWW.texture.height);
         Rect textureRect = new Rect(0f, 0f, side, side);
-        temp.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
+        item.pic.sprite = Sprite.Create(picWWW.texture, textureRect, new Vector2(0.5f, 0.5f));
         if (!String.IsNullOrEmpty(picWWW.error)) {
-            temp.pic.sprite = temp.unknowperson;
+            item.pic.sprite = item.unknowperson;
         }
         picWWW.Dispose();
     }
 
-    internal static void SetActive(U_LBPrefab temp, bool ifActive) {
-        temp.gameObject.SetActive(ifActive);
+    internal static void SetActive(U_LBPrefab item, bool ifActive) {
+        item.gameObject.SetActive(ifActive);
     }
 }

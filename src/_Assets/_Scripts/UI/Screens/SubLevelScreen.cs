@@ -16,7 +16,7 @@ public class SubLevelScreen : AY_ScreenView
     int lastAnchor = -1;
     bool if20;
     bool ifUpdate;
-    int tempInt;
+    int anchorIndex;
 
     public int ShowCount = 10;
 
@@ -181,11 +181,10 @@ public class SubLevelScreen : AY_ScreenView
         {
 
 
-            var tempGo = new GameObject().GetComponent<Transform>();
-	        tempGo.name = (i + 1).ToString();
-	        tempGo.SetParent(mScrollRect.content);
-	     	var tempTransform = tempGo.gameObject.AddComponent<RectTransform>();
-	        btnCell[i] = tempTransform;
+            var cell = new GameObject().GetComponent<Transform>();
+	        cell.name = (i + 1).ToString();
+	        cell.SetParent(mScrollRect.content);
+	        btnCell[i] = cell.gameObject.AddComponent<RectTransform>();
 	        btnCell[i].localScale = Vector3.one;
 
 
@@ -224,12 +223,12 @@ public class SubLevelScreen : AY_ScreenView
     }
     int GetAnchorPos()
     {
-        tempInt = (int)(mScrollRect.content.anchoredPosition.y / layoutSpacing);
-        if (tempInt < 0)
+        anchorIndex = (int)(mScrollRect.content.anchoredPosition.y / layoutSpacing);
+        if (anchorIndex < 0)
         {
-            tempInt = 0;
+            anchorIndex = 0;
         }
-        return tempInt;
+        return anchorIndex;
     }
 
     void ScrollRectUpdate()

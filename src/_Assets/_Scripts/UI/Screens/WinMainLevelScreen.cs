@@ -9,7 +9,7 @@ public class WinMainLevelScreen : AY_ScreenView
     public Text FinishMain;
     public Text Bonues;
 
-    private bool ifPupupRate;
+    private bool ifPopupRate;
     private bool ifUnlockLetter;
     
     public override void OnInit()
@@ -17,7 +17,7 @@ public class WinMainLevelScreen : AY_ScreenView
         SYVORIX.UIFrame.AY_ViewUtil.TransformFullParent(this.rectTransform);
         if (GameApp.player._win_main_panel_test == false) WinMainUpdate();
         else WinMainUpdateForTest();
-        ifPupupRate = GameMethod.CheckRatePop();
+        ifPopupRate = GameMethod.CheckRatePop();
         ifUnlockLetter = GameMethod.CheckUnlockPackOnWin();
         base.OnInit();
     }
@@ -25,7 +25,7 @@ public class WinMainLevelScreen : AY_ScreenView
     public override void OnEnterEnd()
     {
         base.OnEnterEnd();
-        if(ifPupupRate)
+        if(ifPopupRate)
         {
             PopupRateDialog();
         }
@@ -98,8 +98,8 @@ public class WinMainLevelScreen : AY_ScreenView
     public void WinMainUpdate()
     {
         AY_AudioMgr.PlaySound("AfterMain");
-        var str = AY_Localization.GetText("MainLevelN" + (GameApp.player.SelectedMainLevel - 1));
-        FinishMain.text = string.Format(AY_Localization.GetText("WinMainLevel1"), str.ToUpper());
+        var mainLevelName = AY_Localization.GetText("MainLevelN" + (GameApp.player.SelectedMainLevel - 1));
+        FinishMain.text = string.Format(AY_Localization.GetText("WinMainLevel1"), mainLevelName.ToUpper());
         
         if (AY_Data.GetInt("appparams","levelup_reward", 0) == 1)
         {
@@ -114,8 +114,8 @@ public class WinMainLevelScreen : AY_ScreenView
     public void WinMainUpdateForTest()
     {
         AY_AudioMgr.PlaySound("AfterMain");
-        var str = AY_Localization.GetText("MainLevelN" + (GameApp.player.SelectedMainLevel));
-        FinishMain.text = string.Format(AY_Localization.GetText("WinMainLevel1"), str.ToUpper());
+        var mainLevelName = AY_Localization.GetText("MainLevelN" + (GameApp.player.SelectedMainLevel));
+        FinishMain.text = string.Format(AY_Localization.GetText("WinMainLevel1"), mainLevelName.ToUpper());
         
         if (AY_Data.GetInt("appparams","levelup_reward", 0) == 1)
         {
