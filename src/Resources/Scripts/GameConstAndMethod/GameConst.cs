@@ -1,45 +1,45 @@
-/// <summary>
-/// Record const.
-/// </summary>
-public abstract class RecordConst
-{
-	private const string LetterLevel = "letterlevel";
-	public const string FirstRunInit = "FirstRun";
-	public const string SwipeMention = "SwipeMention";
-	public const string StackMention = "StackMention";
-	public const string FirstHTP = "FirstHTP";
-	public const string HaveClickRate = "HaveClickRate";
-	public const string VersionUpdate = "VersionRun";
-    public const string FBShareOnce = "FBShare";
-    public const string TwitterShareOnce = "TwitterShare";
-    public const string ShareStage = "ShareIndex";
-    public static string GetLevelRecordKey(int index)
-    {
-        return index.ToString() + LetterLevel;
-    }
-    #region IAP可解鎖關卡包
-    //收錄此物品的記錄
-    private const string LetterUnlockGoodkey = "letter_";
-    //解鎖此關卡包的物品
-    private const string LetterUnlockItemkey = "letter_";
+using UnityEngine;
 
-    public static string GetLevelUnlockGoodKey(int index)
+public abstract class GameConst {
+    ///Recorder
+    public const string AppRecorder = "apprecorder";
+    public const string HintItemName = "hint";
+	private const string HintRecorder = "hintrecorder";
+    ///LangFromBase
+    public const string English = "eng";
+	///Level
+	public const int InitLevel = 1;
+	public const string LevelPack = "levelpack";
+    public const int UnlockPackLevel = 300;
+    public const int BreakLevel = 500;
+    public const int BreakMainLevel = 26;
+    public const int BreakSubLevel = 20;
+    public static Vector2 CBPoolSize = new Vector2(858, 858);
+    public static int[] CBImageSize = { 0, 0, 420, 280, 0, 0, 0, 0 };
+    public static int[] CBFontSize = { 0, 0, 225, 170, 135, 115, 75, 60 };
+    public static int[] Distance = { 
+                                     20,40, 
+                                     120,200,280,360, 
+                                     480,600,720,840,960,
+                                     1080, 1320, 1480, 1640,1800,1960,
+                                     2120,2600, 2800,3000,3200,3400,3600,3800, 4760, 5000, 5240, 5480, 5720 };
+    //DailyLevel
+	public const string DailyRecorder = "dailyrecorder";
+    public const int LastDailyLevel = 352;
+    public const string DailyLevel = "dl";
+    public const int Year = 2015;
+    public const int Month = 12;
+    public const int Day = 29;
+    //Social Share
+    public const string FBInviteTitle = "Word Smart - Brain Training Game";
+    public const string FBInviteMessage = "Find hidden words! Be a real Word Puzzle Expert!";
+    public const string TwitterShareMassage = "Word Smart\nA brain training game to find hidden words! Challenge your brain and be a real Word Puzzle Expert!";
+    public static string GetHintRecorder(int index)
     {
-        return RecordConst.LetterUnlockGoodkey + index.ToString();
+        return HintRecorder + index.ToString();
     }
 
-    public static int GetPackIDByGoodKey(string goodid)
-    {
-        if(goodid.StartsWith(RecordConst.LetterUnlockGoodkey))
-		{
-			return int.Parse(goodid[goodid.Length - 1].ToString());
-		}
-		return 4;
-    }
-
-    public static string GetLevelUnlockItemKey(int index)
-    {
-        return RecordConst.LetterUnlockItemkey + index.ToString();
-    }
-    #endregion
+	public static string GetLevelFileCateg(int index){
+		return LevelPack + index.ToString();
+	}
 }
