@@ -211,10 +211,9 @@ public class GameController : MonoBehaviour
 
             U_CharacterButton.Init_GetPrivateField(temp, this);
 
-            var tempCB = CBPool.Pool[i].GetComponent<U_CharacterButton>();
-            tempCB.ClickArea.Add(OnCharacterButtonClick, temp.name, P_EventType.OnDown);
-            tempCB.HoverArea.Add(OnCharacterButtonClick, temp.name, P_EventType.OnDown);
-            tempCB.HoverArea.Add(OnCharacterButtonPointerEnter, temp.name, P_EventType.OnEnter);
+            temp.ClickArea.Add(OnCharacterButtonClick, temp.name, P_EventType.OnDown);
+            temp.HoverArea.Add(OnCharacterButtonClick, temp.name, P_EventType.OnDown);
+            temp.HoverArea.Add(OnCharacterButtonPointerEnter, temp.name, P_EventType.OnEnter);
         }
     }
     public void ResetCBsOnLoad()
